@@ -1,0 +1,45 @@
+using System;
+using PeltaRia.Geometry;
+using PeltaRia.Media;
+using PeltaRia.Toybox.Graphics;
+using PeltaRia.UI.Text;
+
+namespace PeltaRia.UI.Widgets {
+    /// <summary>
+    /// 値を書き換えるためのデリゲート。
+    /// </summary>
+    /// <typeparam name="T">値の型。</typeparam>
+    /// <param name="value">値。</param>
+    public delegate void ValueSetter<T>(ref T value) where T : struct;
+
+    /// <summary>
+    /// ウィジェットの機能を表す値です。
+    /// </summary>
+    [Flags]
+    public enum WidgetAttributes {
+        /// <summary>
+        /// なし。
+        /// </summary>
+        None = 0x0000,
+
+        /// <summary>
+        /// クリック操作の可否を表す値。
+        /// </summary>
+        Clickable = 0x0001,
+
+        /// <summary>
+        /// クリック操作と同時にマウスホイール操作も可能である値。
+        /// </summary>
+        ClickableWithWheel = 0x0002,
+
+        /// <summary>
+        /// ドラッグ操作の可否を表す値。
+        /// </summary>
+        Draggable = 0x0004,
+
+        /// <summary>
+        /// 全ての属性。
+        /// </summary>
+        All = 0x0007,
+    }
+}
