@@ -1,3 +1,5 @@
+using System.Drawing;
+
 namespace PeltaRia.Win32 {
     /// <summary>
     /// Windows メッセージを表現するオブジェクトです。

@@ -1,4 +1,3 @@
-using PeltaRia.Diagnostics;
 using PeltaRia.Geometry;
 
 namespace PeltaRia.UI.Widgets {
