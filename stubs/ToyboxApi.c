@@ -1,10 +1,11 @@
 /*
  * Plain native stand-in for the Windows-only native side, for running under Mono on Linux.
  * It stands in for ToyboxApi.dll (the project's Direct3D 9 wrapper), for d3d9.dll (only as a
- * library that LoadLibraryW can "load") and for the kernel32 calls the C# makes.
+ * library that LoadLibraryW can "load") and for the kernel32 and user32 calls the C# makes.
  * It is not a renderer: it draws nothing. Drawing and presenting calls only return success;
  * textures are plain memory (ARGB32, 4 bytes a pixel) that Lock hands out and UpdateSurface copies.
- * Copied beside the exe as libToyboxApi.so and libkernel32.so.
+ * The user32 calls see no Win32 windows: EnumWindows enumerates none, the window queries answer 0.
+ * Copied beside the exe as libToyboxApi.so, libkernel32.so and libuser32.so.
  */
 #include <stdbool.h>
 #include <stdint.h>
@@ -113,3 +114,24 @@ void *LoadLibraryW(const uint16_t *name)
 
 int32_t FreeLibrary(void *module) { return 1; }
 void *GetModuleHandleW(const uint16_t *name) { return &process_module; }
+
+/* user32 */
+
+int32_t EnumWindows(void *callback, intptr_t lParam) { return 1; }
+
+uint32_t GetWindowThreadProcessId(void *window, uint32_t *processId)
+{
+	*processId = 0;
+	return 0;
+}
+
+int32_t GetClassNameW(void *window, uint16_t *className, int32_t maxCount)
+{
+	if (maxCount > 0) {
+		className[0] = 0;
+	}
+	return 0;
+}
+
+int32_t GetWindowLongW(void *window, int32_t index) { return 0; }
+int32_t SetWindowLongW(void *window, int32_t index, int32_t value) { return 0; }

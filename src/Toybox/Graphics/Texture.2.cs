@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using PeltaRia.Geometry;
 
 namespace PeltaRia.Toybox.Graphics {
     /// <summary>
@@ -59,5 +60,20 @@ namespace PeltaRia.Toybox.Graphics {
     internal struct ToyboxTextureData {
         public IntPtr Bits;
         public Int32 Stride;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct ToyboxRectangle {
+        public Int32 Left;
+        public Int32 Top;
+        public Int32 Right;  // 含まない
+        public Int32 Bottom; // 含まない
+
+        public ToyboxRectangle(ref Rectangle2I source) {
+            this.Left = source.X1;
+            this.Top = source.Y1;
+            this.Right = source.X2;
+            this.Bottom = source.Y2;
+        }
     }
 }

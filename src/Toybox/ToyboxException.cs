@@ -1,0 +1,28 @@
+/*
+ * The exception of the Toybox graphics layer: the device could not be created, reset or driven.
+ */
+using System;
+using System.Runtime.Serialization;
+
+namespace PeltaRia.Toybox {
+
+    /// <summary>
+    /// The exception that is thrown when a Toybox device error has occurred.
+    /// </summary>
+    [Serializable]
+    public class ToyboxException : Exception {
+
+        public ToyboxException ()
+            : base () { }
+
+        public ToyboxException (string message)
+            : base (message) { }
+
+        public ToyboxException (string message, Exception inner)
+            : base (message, inner) { }
+
+        protected ToyboxException (SerializationInfo info, StreamingContext context)
+            : base (info, context) { }
+    }
+
+}

@@ -1,0 +1,48 @@
+using System;
+using PeltaRia.MersenneTwister;
+using Xunit;
+
+namespace Torrevan.Tests
+{
+    public class MersenneTwisterTests
+    {
+        // L20: the reference MT19937 outputs for seed 5489 (Next32 returns the 32 bits as an int).
+        [Fact]
+        public void GivesTheReferenceSequence()
+        {
+            var random = new MT19937(5489);
+            Assert.Equal(new uint[] { 3499211612, 581869302, 3890346734 },
+                new[] { (uint)random.Next32(), (uint)random.Next32(), (uint)random.Next32() });
+            for (int i = 4; i < 10000; i++) random.Next32();
+            Assert.Equal(4123659995u, (uint)random.Next32()); // the 10000th output
+            random.Reset(5489);
+            Assert.Equal(3499211612u, (uint)random.Next32());
+        }
+
+        [Fact]
+        public void RangesAreHalfOpen()
+        {
+            var random = new MT19937(1);
+            for (int i = 0; i < 1000; i++)
+            {
+                Assert.InRange(random.Next(3), 0, 2);
+                Assert.InRange(random.Next(5, 8), 5, 7);
+                Assert.InRange(random.NextDouble(), 0.0, 0.9999999999);
+            }
+            Assert.Equal(0, random.Next(0));
+            Assert.Equal(5, random.Next(5, 5));
+            Assert.Throws<ArgumentOutOfRangeException>(() => random.Next(-1));
+            Assert.Throws<ArgumentOutOfRangeException>(() => random.Next(5, 4));
+        }
+
+        // Slip (src/MersenneTwister/MT19937.cs:100): max - min overflows when the range is wider than
+        // Int32.MaxValue, e.g. Next(int.MinValue, int.MaxValue) gives (max - min) = -1, so every call
+        // returns int.MinValue instead of values spread over the range.
+        //[Fact]
+        //public void WideRangeIsNotStuckAtMin()
+        //{
+        //    var random = new MT19937(1);
+        //    Assert.False(random.Next(int.MinValue, int.MaxValue) == int.MinValue && random.Next(int.MinValue, int.MaxValue) == int.MinValue);
+        //}
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Globalization;
+using System.Text;
+using System.Threading;
+using PeltaRia.Text;
+using Xunit;
+
+namespace Torrevan.Tests
+{
+    public class SerializerTests
+    {
+        // L14: each encoder's text decodes back to the value.
+        [Fact]
+        public void RoundTrips()
+        {
+            var bytes = new byte[] { 0, 10, 255 };
+            Assert.Equal(bytes, Serializer.DecodeBytes(Serializer.EncodeBytes(bytes, SerializerByteArrayFormat.HexadecimalSpacing)));
+            Assert.True(Serializer.DecodeBoolean(Serializer.EncodeBoolean(true, SerializerBooleanFormat.Xml)));
+            Assert.Equal(0.1 + 0.2, Serializer.DecodeDouble(Serializer.EncodeDouble(0.1 + 0.2, "R")));
+            Assert.Equal(-42L, Serializer.DecodeInt64(Serializer.EncodeInt64(-42L)));
+            var flags = AttributeTargets.Class | AttributeTargets.Method;
+            Assert.Equal(flags, Serializer.DecodeEnum<AttributeTargets>(Serializer.EncodeEnum(flags)));
+            var date = new DateTime(2026, 12, 18, 11, 38, 49);
+            Assert.Equal(date, Serializer.DecodeDateTime(Serializer.EncodeDateTime(date, "yyyy-MM-dd HH:mm:ss"), new[] { "yyyy-MM-dd HH:mm:ss" }));
+        }
+
+        [Fact]
+        public void TextDoesNotFollowTheUserCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("1.5", Serializer.EncodeDouble(1.5));
+                Assert.Equal(1.5f, Serializer.DecodeSingle("1.5"));
+                Assert.Equal("1,234,567", Serializer.EncodeInt64(1234567, "N0"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        // A failed parse gives zero/default from the plain decoder and null from the Nullable one.
+        [Fact]
+        public void FailedParsesAreZeroOrNull()
+        {
+            Assert.Equal(0, Serializer.DecodeInt32("x"));
+            Assert.Null(Serializer.DecodeInt32Nullable("x"));
+            Assert.Equal(0, Serializer.DecodeInt32Nullable("0"));
+            Assert.Null(Serializer.DecodeInt16Nullable("40000"));
+            Assert.Equal(-5, Serializer.DecodeInt32("(5)"));
+            Assert.Null(Serializer.DecodeByteNullable("256"));
+            Assert.Null(Serializer.DecodeHexadecimalByteNullable("0xff"));
+            Assert.Equal(DayOfWeek.Sunday, Serializer.DecodeEnum<DayOfWeek>("Funday"));
+            Assert.Null(Serializer.DecodeEnumNullable<DayOfWeek>(""));
+            Assert.Equal(DayOfWeek.Friday, Serializer.DecodeEnumNullable<DayOfWeek>("friday"));
+            Assert.Null(Serializer.DecodeDateTimeNullable(" 2026-01-01", new[] { "yyyy-MM-dd" }));
+            Assert.Equal(default(DateTime), Serializer.DecodeDateTime("2026-13-01", new[] { "yyyy-MM-dd" }));
+        }
+
+        [Theory]
+        [InlineData("1", true)]
+        [InlineData("0", false)]
+        [InlineData(" TRUE ", true)]
+        [InlineData(" 1", null)]
+        [InlineData(null, null)]
+        public void DecodesBooleans(string text, bool? expected)
+        {
+            Assert.Equal(expected, Serializer.DecodeBooleanNullable(text));
+        }
+
+        [Theory]
+        [InlineData("0a FF", new byte[] { 10, 255 })]
+        [InlineData("0AG1FF", new byte[] { 10, 0, 255 })] // a bad pair keeps its place as 0
+        [InlineData("0A F", new byte[] { 10 })]         // a lone trailing digit is dropped
+        [InlineData("", new byte[0])]
+        public void DecodesHexadecimalBytes(string text, byte[] expected)
+        {
+            Assert.Equal(expected, Serializer.DecodeBytes(text));
+        }
+
+        [Theory]
+        [InlineData(SerializerByteArrayFormat.Hexadecimal, "0AFF")]
+        [InlineData(SerializerByteArrayFormat.HexadecimalSpacing, "0A FF")]
+        [InlineData(SerializerByteArrayFormat.HexadecimalSmall, "0aff")]
+        [InlineData(SerializerByteArrayFormat.HexadecimalSmallSpacing, "0a ff")]
+        [InlineData(SerializerByteArrayFormat.Unknown, "0AFF")]
+        public void EncodesBytesInEachFormat(SerializerByteArrayFormat format, string expected)
+        {
+            Assert.Equal(expected, Serializer.EncodeBytes(new byte[] { 10, 255 }, format));
+        }
+
+        [Theory]
+        [InlineData(SerializerByteFormat.Normal, "10")]
+        [InlineData(SerializerByteFormat.Hexadecimal, "0A")]
+        [InlineData(SerializerByteFormat.HexadecimalSmall, "0a")]
+        public void EncodesAByteInEachFormat(SerializerByteFormat format, string expected)
+        {
+            Assert.Equal(expected, Serializer.EncodeByte(10, format));
+        }
+
+        [Fact]
+        public void EncodeBytesClearsTheBufferAndWriteBytesAppends()
+        {
+            var buffer = new StringBuilder("old");
+            Assert.Equal("0A", Serializer.EncodeBytes(buffer, new byte[] { 10 }, SerializerByteArrayFormat.Hexadecimal));
+            Serializer.WriteBytes(buffer, new byte[] { 11, 12 }, SerializerByteArrayFormat.HexadecimalSpacing);
+            Assert.Equal("0A0B 0C", buffer.ToString());
+        }
+
+        // Slip (src/Text/Serializer.cs:180-181): with a spacing format and no bytes, WriteBytes still cuts
+        // the last character of what the builder already held: "ab" + {} gives "a" instead of "ab".
+        //[Fact]
+        //public void WriteBytesOfNothingKeepsTheBuffer()
+        //{
+        //    var buffer = new StringBuilder("ab");
+        //    Serializer.WriteBytes(buffer, new byte[0], SerializerByteArrayFormat.HexadecimalSpacing);
+        //    Assert.Equal("ab", buffer.ToString());
+        //}
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using PeltaRia.Text;
+using Xunit;
+
+namespace Torrevan.Tests
+{
+    public class TokenizerTests
+    {
+        static readonly TokenDefinition Letters = new TokenDefinition(2, TokenDefinition.GetRanges("abcdefghijklmnopqrstuvwxyz"));
+        static readonly TokenDefinition Digits = new TokenDefinition(1, new[] { new CharacterRange('0', '9') });
+
+        static List<string> ReadAll(Tokenizer tokenizer)
+        {
+            var tokens = new List<string>();
+            while (tokenizer.Read())
+            {
+                var token = tokenizer.CurrentToken;
+                tokens.Add(token.Kind + ":" + token.Body.StartIndex + "+" + token.Body.Length);
+            }
+            Assert.Null(tokenizer.CurrentToken);
+            return tokens;
+        }
+
+        static Tokenizer Create(ITextSource source, params TokenDefinition[] definitions)
+        {
+            var tokenizer = new Tokenizer { Source = source };
+            foreach (var definition in definitions) tokenizer.AppendDefinition(definition);
+            return tokenizer;
+        }
+
+        // L15: tokens of a text read through a small-buffered StreamTextSource; unmatched characters are skipped.
+        [Fact]
+        public void SplitsTextIntoTokens()
+        {
+            var source = new StreamTextSource(new StringReader("ab12 c;345")) { BufferCharCount = 3 };
+            Assert.Equal(new[] { "2:0+2", "1:2+2", "2:5+1", "1:7+3" }, ReadAll(Create(source, Letters, Digits)));
+        }
+
+        // As TextLineBuilder does: position the source at a line, Reset, then bound the tokenizer by the line.
+        [Fact]
+        public void ReadsOnlyInsideTheSourceSegment()
+        {
+            var text = "ab cd\nef 9";
+            var source = new StringTextSource(text);
+            var tokenizer = Create(source, Letters, Digits);
+            var lines = TextUtil.GetLines(text);
+            source.Position = lines[1].StartIndex;
+            tokenizer.Reset();
+            tokenizer.SourceSegment = lines[1];
+            Assert.Equal(new[] { "2:6+2", "1:9+1" }, ReadAll(tokenizer));
+            source.Position = lines[0].StartIndex;
+            tokenizer.Reset();
+            tokenizer.SourceSegment = lines[0];
+            Assert.Equal(new[] { "2:0+2", "2:3+2" }, ReadAll(tokenizer));
+        }
+
+        // A definition with no ranges matches every character and wins over those appended after it.
+        [Fact]
+        public void DefinitionsAreTriedInOrder()
+        {
+            Assert.Equal(new[] { "9:0+3" }, ReadAll(Create(new StringTextSource("a1;"), new TokenDefinition(9), Digits)));
+            Assert.Equal(new[] { "1:0+1", "9:1+2" }, ReadAll(Create(new StringTextSource("1a;"), Digits, new TokenDefinition(9))));
+        }
+
+        [Fact]
+        public void CurrentTokenIsReusedSoCallersClone()
+        {
+            var tokenizer = Create(new StringTextSource("ab1"), Letters, Digits);
+            tokenizer.Read();
+            var copy = (Token)tokenizer.CurrentToken.Clone();
+            var same = tokenizer.CurrentToken;
+            tokenizer.Read();
+            Assert.Equal(new TextSegment(0, 2), copy.Body);
+            Assert.Equal(new TextSegment(2, 1), same.Body);
+        }
+
+        [Fact]
+        public void GetRangesMergesConsecutiveCharacters()
+        {
+            var ranges = TokenDefinition.GetRanges("xcab");
+            Assert.Equal(new[] { 'a', 'x' }, ranges.Select(r => (char)r.StartIndex));
+            Assert.Equal(new[] { 3, 1 }, ranges.Select(r => r.Length));
+            var definition = new TokenDefinition(1, ranges);
+            Assert.True(definition.Contains('c'));
+            Assert.False(definition.Contains('d'));
+        }
+
+        // Slip (src/Text/TokenDefinition.cs:125): with no characters the closing Add reads tempList[0] of an
+        // empty list, so GetRanges("") throws ArgumentOutOfRangeException instead of returning no ranges.
+        //[Fact]
+        //public void GetRangesOfNothingIsEmpty()
+        //{
+        //    Assert.Empty(TokenDefinition.GetRanges(""));
+        //}
+
+        [Fact]
+        public void StreamTextSourceEndsOnAClosedReader()
+        {
+            var reader = new StringReader("abc");
+            var source = new StreamTextSource(reader);
+            char c;
+            Assert.True(source.ReadNext(out c));
+            Assert.Equal('a', c);
+            source.BaseTextReader = new StringReader("x"); // a new reader drops "bc"
+            Assert.True(source.ReadNext(out c));
+            Assert.Equal('x', c);
+            reader = new StringReader("y");
+            source.BaseTextReader = reader;
+            reader.Dispose();
+            Assert.False(source.ReadNext(out c));
+        }
+
+        [Theory]
+        [InlineData("", "0+0")]
+        [InlineData("a\n", "0+1 2+0")]
+        [InlineData("a\r\nb", "0+1 3+1")]
+        [InlineData("a\rb\n\nc", "0+1 2+1 4+0 5+1")]
+        public void GetLinesAndGetLineCountAgree(string text, string expected)
+        {
+            var lines = TextUtil.GetLines(text);
+            Assert.Equal(expected, string.Join(" ", lines.Select(l => l.StartIndex + "+" + l.Length)));
+            Assert.Equal(lines.Length, TextUtil.GetLineCount(text));
+        }
+
+        [Fact]
+        public void TextUtilRewritesLines()
+        {
+            Assert.Equal("a\r\nb\r\nc", TextUtil.ConvertEndOfLine("a\rb\nc", EndOfLine.CarriageReturnAndLineFeed));
+            Assert.Equal("a\nb", TextUtil.ConvertEndOfLine("a\r\nb", EndOfLine.LineFeed));
+            Assert.Equal("ab\r\ncd", TextUtil.TrimRight("ab  \r\ncd \t"));
+            Assert.Equal("ab", TextUtil.TrimNullChar("ab\0cd"));
+            Assert.Equal(EndOfLine.CarriageReturnAndLineFeed, TextUtil.GetEndOfLine("a\r\n", 1));
+            Assert.Equal(EndOfLine.CarriageReturn, TextUtil.GetEndOfLine("a\r", 1));
+        }
+
+        [Fact]
+        public void TextSegmentBounds()
+        {
+            var segment = new TextSegment(3, 4);
+            Assert.Equal(6, segment.EndIndex);
+            Assert.True(segment.Contains(6));
+            Assert.False(segment.Contains(7));
+            Assert.Equal("defg", segment.GetSubstring("abcdefg"));
+            Assert.Equal("", segment.GetSubstring("abcdef"));
+            segment.EndIndex = 3;
+            Assert.Equal(1, segment.Length);
+            Assert.Throws<ArgumentOutOfRangeException>(() => segment.EndIndex = 2);
+        }
+    }
+}
