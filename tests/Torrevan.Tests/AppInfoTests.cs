@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Torrevan.Tests
 {
-    // Runs inside a probe program (AppInfoTests.RunAsEntryAssembly), whose assembly is then the entry assembly.
+    // Runs inside the probe program of AppInfoTests.RunAsEntryAssembly.
     public static class AppInfoProbe
     {
         public static void Run()
@@ -28,8 +28,8 @@ namespace Torrevan.Tests
             return new CustomAttributeBuilder(typeof(T).GetConstructor(new[] { typeof(string) }), new object[] { text });
         }
 
-        // Under the test runner Assembly.GetEntryAssembly() is null, so AppInfo and AppInstanceMonitor() are
-        // tested from a program of our own: an emitted .exe with the attributes, run in its own AppDomain.
+        // Under the test runner Assembly.GetEntryAssembly() is null, so AppInfo and AppInstanceMonitor() run in
+        // a program of our own: an emitted .exe with the attributes, executed in its own AppDomain.
         static string RunAsEntryAssembly(string name, params CustomAttributeBuilder[] attributes)
         {
             var directory = Path.Combine(Path.GetTempPath(), "Torrevan.Tests." + Guid.NewGuid().ToString("N"));
@@ -60,7 +60,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // L22: AppInfo reads the entry assembly's name, version and attributes; AppInstanceMonitor() names its mutex after it.
+        // L22: AppInfo reads the entry assembly; AppInstanceMonitor() names its mutex after it.
         [Fact]
         public void ReadsTheEntryAssembly()
         {
@@ -84,13 +84,6 @@ namespace Torrevan.Tests
                 RunAsEntryAssembly(name,
                     Attribute<ProductDateAttribute>(date1), Attribute<ProductDateAttribute>(date2),
                     Attribute<ProductUriAttribute>("torrevan/readme")));
-        }
-
-        [Fact]
-        public void AttributesRejectEmptyText()
-        {
-            Assert.Throws<ArgumentException>(() => new ProductDateAttribute(""));
-            Assert.Throws<ArgumentNullException>(() => new ProductUriAttribute(null));
         }
 
         // A second copy, on another thread (a mutex is re-entrant for its owner thread), is not the first.

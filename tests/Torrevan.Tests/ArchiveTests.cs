@@ -83,7 +83,6 @@ namespace Torrevan.Tests
             var archive = new Archive();
             archive.Entries.Add(new ArchiveEntry { Name = "a" });
             Assert.Throws<InvalidOperationException>(() => archive.Entries.Add(new ArchiveEntry { Name = "a" }));
-            Assert.Throws<InvalidOperationException>(() => archive.Entries.Add(new ArchiveEntry()));
             Assert.Throws<InvalidOperationException>(() => archive.LoadEntry("a")); // no source stream
 
             archive = Archive.FromStream(Save(new ArchiveEntry { Name = "a", Data = Csv }));

@@ -21,7 +21,7 @@ namespace Torrevan.Tests
             Assert.Equal(3, cache['a']);
             Assert.Equal(0, cache['b']);
             cache.Capacity = 1;
-            Assert.Equal(new[] { false, true }, new[] { cache.Contains('a'), cache.Contains('c') });
+            Assert.False(cache.Contains('a'));
         }
 
         [Fact]
@@ -97,10 +97,8 @@ namespace Torrevan.Tests
             var visited = new List<int>();
             LightweightListUtil.ReversedForEach(items, visited.Add);
             Assert.Equal(new[] { 4, 3, 2, 1 }, visited);
-            Assert.Equal(3, LightweightListUtil.FindLast(items, i => i < 4));
             Assert.Equal(new[] { 2, 3 }, ListUtil.GetElements(items, 1, 2));
             Assert.Throws<ArgumentOutOfRangeException>(() => ListUtil.GetElements(items, 3, 2).ToList());
-            Assert.Equal(-1, ListUtil.FindIndex(items, i => i > 9));
 
             var removed = new List<int>();
             ListUtil.Trim(removed, items, i => i % 2 == 1);

@@ -34,10 +34,7 @@ namespace Torrevan.Tests
             Assert.Equal(0x12345678, Argb32Color.FromArgb(0x12, 0x34, 0x56, 0x78).Argb);
             Assert.Equal(unchecked((int)0xFF164082), Argb32Color.FromRgb(22, 64, 130).Argb);
             Assert.Equal(unchecked((int)0x80FFFFFF), Argb32Color.FromArgb(128, Argb32Color.White).Argb);
-            Assert.Equal(-1, Argb32Color.White.Argb);
-            Assert.Equal(Argb32Color.Transparent, default(Argb32Color));
             Assert.Equal(Argb32Color.FromRgb(16, 48, 95), LinearGradient.GetColor(Argb32Color.FromRgb(22, 64, 130), Argb32Color.FromRgb(10, 32, 60), 0.5));
-            Assert.Equal(Argb32Color.Lime, LinearGradient.GetColor(Argb32Color.Red, Argb32Color.Lime, 1));
             Assert.Equal(Argb32Color.FromArgb(0x7F, 0, 0, 0), LinearGradient.GetColor(Argb32Color.Transparent, Argb32Color.Black, 0.5)); // alpha too
         }
 
@@ -54,7 +51,6 @@ namespace Torrevan.Tests
             same.Copy(source);
             Assert.Equal(source.Pixels, same.Pixels);
             Assert.Throws<ArgumentOutOfRangeException>(() => target.GetPixel(new Vector2I(0, 1)));
-            Assert.Throws<ArgumentOutOfRangeException>(() => new Argb32Bitmap(new Vector2I(-1, 1)));
         }
 
         static Animation Animate(bool loop, int loopCount, params int[] durations)

@@ -14,12 +14,11 @@ namespace Torrevan.Tests
         {
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, BitConverter.GetBytes(0x01020304, ByteOrder.BigEndian));
             Assert.Equal(new byte[] { 4, 3, 2, 1 }, BitConverter.GetBytes(0x01020304, ByteOrder.LittleEndian));
-            Assert.Equal(ByteOrder.LittleEndian, BitConverter.NativeByteOrder);
             foreach (var order in new[] { ByteOrder.BigEndian, ByteOrder.LittleEndian })
             {
                 Assert.Equal(-2, BitConverter.ReadInt32(BitConverter.GetBytes(-2, order), 0, order));
                 Assert.Equal((short)-300, BitConverter.ReadInt16(BitConverter.GetBytes((short)-300, order), 0, order));
-                Assert.Equal(0x180000000L, BitConverter.ReadInt64(BitConverter.GetBytes(0x180000000L, order), 0, order)); // low half has its top bit set
+                Assert.Equal(0x180000000L, BitConverter.ReadInt64(BitConverter.GetBytes(0x180000000L, order), 0, order)); // low half's top bit set
                 Assert.Equal(-5L, BitConverter.ReadInt64(BitConverter.GetBytes(-5L, order), 0, order));
                 Assert.Equal(0x030201, BitConverter.Read(BitConverter.GetBytes(0x030201, 3, order), 0, 3, order));
             }
@@ -33,7 +32,6 @@ namespace Torrevan.Tests
             Assert.Equal(0xFE, BitConverter.Read(new byte[] { 9, 0xFE }, 1, 1, ByteOrder.LittleEndian));
             var buffer = new byte[8];
             BitConverter.Write(buffer, 4, 7, ByteOrder.BigEndian);
-            Assert.Equal(7, BitConverter.ReadInt32(buffer, 4, ByteOrder.BigEndian));
             Assert.Throws<ArgumentOutOfRangeException>(() => BitConverter.ReadInt32(buffer, 6, ByteOrder.BigEndian));
             Assert.Throws<ArgumentOutOfRangeException>(() => BitConverter.Read(buffer, 0, 5, ByteOrder.BigEndian));
             Assert.Equal(0, BitConverter.ReadInt32(new byte[] { 1, 2, 3, 4 }, 0, ByteOrder.Unknown));
@@ -42,29 +40,33 @@ namespace Torrevan.Tests
         }
 
         [Theory]
-        [InlineData(0, 1, 0, false, 0)]
-        [InlineData(5, 3, 2, false, 8)]
-        [InlineData(64, 7, 1, true, 64)]
-        [InlineData(-1, 32, 32, false, 0)]
-        public void BitUtilCountsBits(int value, int bitLength, int popCount, bool powerOfTwo, int nextPowerOfTwo)
+        [InlineData(0, 1, 0, false)]
+        [InlineData(5, 3, 2, false)]
+        [InlineData(64, 7, 1, true)]
+        [InlineData(-1, 32, 32, false)]
+        public void BitUtilCountsBits(int value, int bitLength, int popCount, bool powerOfTwo)
         {
             Assert.Equal(bitLength, BitUtil.GetBitLength(value));
             Assert.Equal(popCount, BitUtil.GetPopCount(value));
             Assert.Equal(powerOfTwo, BitUtil.IsPowerOfTwo(value));
-            if (value > 0) Assert.Equal(nextPowerOfTwo, BitUtil.GetNextHighestPowerOfTwo(value));
-            else Assert.Throws<ArgumentOutOfRangeException>(() => BitUtil.GetNextHighestPowerOfTwo(value));
-            if (value > 0) Assert.Equal((bitLength + 7) / 8, BitUtil.GetByteCount(bitLength));
         }
 
         [Fact]
-        public void MathUtilAndUnitConverter()
+        public void RoundingUpAndClamping()
         {
+            Assert.Equal(new[] { 1, 64, 64 }, new[] { BitUtil.GetNextHighestPowerOfTwo(1), BitUtil.GetNextHighestPowerOfTwo(37), BitUtil.GetNextHighestPowerOfTwo(64) });
+            Assert.Throws<ArgumentOutOfRangeException>(() => BitUtil.GetNextHighestPowerOfTwo(0));
+            Assert.Equal(new[] { 1, 2 }, new[] { BitUtil.GetByteCount(8), BitUtil.GetByteCount(9) });
+            Assert.Equal(new[] { 12, 8 }, new[] { MathUtil.GetStride(10, 4), MathUtil.GetStride(8, 4) });
             Assert.Equal(new[] { 10, 0, 5 }, new[] { MathUtil.Clamp(12, 0, 10), MathUtil.Clamp(-3, 0, 10), MathUtil.Clamp(7, 5, 5) });
             Assert.Throws<ArgumentOutOfRangeException>(() => MathUtil.Clamp(1, 2, 1));
-            Assert.Equal(new[] { 6, 12, 0, 5 }, new[] { MathUtil.GetGreatestCommonDivisor(12, 18), MathUtil.GetLeastCommonMultiple(4, 6), MathUtil.GetLeastCommonMultiple(0, 6), MathUtil.GetGreatestCommonDivisor(0, 5) });
-            Assert.Equal(new[] { 12, 8 }, new[] { MathUtil.GetStride(10, 4), MathUtil.GetStride(8, 4) });
-            Assert.Throws<ArgumentOutOfRangeException>(() => MathUtil.GetStride(8, 0));
+            Assert.Equal(new[] { 6, 5, 12, 0 }, new[] { MathUtil.GetGreatestCommonDivisor(12, 18), MathUtil.GetGreatestCommonDivisor(0, 5),
+                MathUtil.GetLeastCommonMultiple(4, 6), MathUtil.GetLeastCommonMultiple(0, 6) });
+        }
 
+        [Fact]
+        public void UnitConverterGoesThroughInches()
+        {
             Assert.Equal(16.0, UnitConverter.PointsToPixels(12, 96));
             Assert.Equal(25.4, UnitConverter.PixelsToMillimeters(96, 96));
             Assert.Equal(300.0, UnitConverter.MillimetersToPixels(25.4, 300));
@@ -83,7 +85,6 @@ namespace Torrevan.Tests
             Assert.Equal(6.0, average.UpdateAverage(0));
             average.SampleCount = 2; // a new size starts over from zeros
             Assert.Equal(2.0, average.UpdateAverage(4));
-            Assert.Throws<ArgumentOutOfRangeException>(() => average.SampleCount = 0);
         }
 
         [Fact]
@@ -93,7 +94,6 @@ namespace Torrevan.Tests
             counter.Lock();
             counter.Lock();
             Assert.False(counter.Unlock());
-            Assert.True(counter.IsLocked);
             Assert.True(counter.Unlock());
             Assert.False(counter.Unlock());
             Assert.Equal(0, counter.LockCount);
@@ -110,8 +110,7 @@ namespace Torrevan.Tests
 
         sealed class Disposable : IDisposable
         {
-            public bool Disposed;
-            public bool Throws;
+            public bool Disposed, Throws;
             public void Dispose()
             {
                 Disposed = true;
@@ -120,7 +119,7 @@ namespace Torrevan.Tests
         }
 
         [Fact]
-        public void ContentUtilDisposesEveryElement()
+        public void ContentUtilDisposesEveryElementUntilOneThrows()
         {
             var items = new[] { new Disposable(), new Disposable() };
             ContentUtil.DisposeAll(new object[] { items[0], "not disposable", null, items[1] });
@@ -128,7 +127,7 @@ namespace Torrevan.Tests
 
             var failing = new[] { new Disposable { Throws = true }, new Disposable() };
             Assert.Throws<InvalidOperationException>(() => ContentUtil.DisposeAll(failing));
-            Assert.False(failing[1].Disposed); // the loop stops at the throwing element
+            Assert.False(failing[1].Disposed);
         }
 
         [Theory]

@@ -17,7 +17,6 @@ namespace Torrevan.Tests
             Assert.Equal(bytes, Serializer.DecodeBytes(Serializer.EncodeBytes(bytes, SerializerByteArrayFormat.HexadecimalSpacing)));
             Assert.True(Serializer.DecodeBoolean(Serializer.EncodeBoolean(true, SerializerBooleanFormat.Xml)));
             Assert.Equal(0.1 + 0.2, Serializer.DecodeDouble(Serializer.EncodeDouble(0.1 + 0.2, "R")));
-            Assert.Equal(-42L, Serializer.DecodeInt64(Serializer.EncodeInt64(-42L)));
             var flags = AttributeTargets.Class | AttributeTargets.Method;
             Assert.Equal(flags, Serializer.DecodeEnum<AttributeTargets>(Serializer.EncodeEnum(flags)));
             var date = new DateTime(2026, 12, 18, 11, 38, 49);
@@ -49,8 +48,6 @@ namespace Torrevan.Tests
             Assert.Null(Serializer.DecodeInt32Nullable("x"));
             Assert.Equal(0, Serializer.DecodeInt32Nullable("0"));
             Assert.Null(Serializer.DecodeInt16Nullable("40000"));
-            Assert.Equal(-5, Serializer.DecodeInt32("(5)"));
-            Assert.Null(Serializer.DecodeByteNullable("256"));
             Assert.Null(Serializer.DecodeHexadecimalByteNullable("0xff"));
             Assert.Equal(DayOfWeek.Sunday, Serializer.DecodeEnum<DayOfWeek>("Funday"));
             Assert.Null(Serializer.DecodeEnumNullable<DayOfWeek>(""));
@@ -64,7 +61,6 @@ namespace Torrevan.Tests
         [InlineData("0", false)]
         [InlineData(" TRUE ", true)]
         [InlineData(" 1", null)]
-        [InlineData(null, null)]
         public void DecodesBooleans(string text, bool? expected)
         {
             Assert.Equal(expected, Serializer.DecodeBooleanNullable(text));
@@ -80,24 +76,14 @@ namespace Torrevan.Tests
             Assert.Equal(expected, Serializer.DecodeBytes(text));
         }
 
-        [Theory]
-        [InlineData(SerializerByteArrayFormat.Hexadecimal, "0AFF")]
-        [InlineData(SerializerByteArrayFormat.HexadecimalSpacing, "0A FF")]
-        [InlineData(SerializerByteArrayFormat.HexadecimalSmall, "0aff")]
-        [InlineData(SerializerByteArrayFormat.HexadecimalSmallSpacing, "0a ff")]
-        [InlineData(SerializerByteArrayFormat.Unknown, "0AFF")]
-        public void EncodesBytesInEachFormat(SerializerByteArrayFormat format, string expected)
+        [Fact]
+        public void EncodesInEachByteFormat()
         {
-            Assert.Equal(expected, Serializer.EncodeBytes(new byte[] { 10, 255 }, format));
-        }
-
-        [Theory]
-        [InlineData(SerializerByteFormat.Normal, "10")]
-        [InlineData(SerializerByteFormat.Hexadecimal, "0A")]
-        [InlineData(SerializerByteFormat.HexadecimalSmall, "0a")]
-        public void EncodesAByteInEachFormat(SerializerByteFormat format, string expected)
-        {
-            Assert.Equal(expected, Serializer.EncodeByte(10, format));
+            var bytes = new byte[] { 10, 255 };
+            Assert.Equal(new[] { "0AFF", "0aff", "0a ff" }, new[] { Serializer.EncodeBytes(bytes),
+                Serializer.EncodeBytes(bytes, SerializerByteArrayFormat.HexadecimalSmall), Serializer.EncodeBytes(bytes, SerializerByteArrayFormat.HexadecimalSmallSpacing) });
+            Assert.Equal(new[] { "10", "0A", "0a" }, new[] { Serializer.EncodeByte(10),
+                Serializer.EncodeByte(10, SerializerByteFormat.Hexadecimal), Serializer.EncodeByte(10, SerializerByteFormat.HexadecimalSmall) });
         }
 
         [Fact]

@@ -55,9 +55,10 @@ namespace Torrevan.Tests
                 canvas.Append("A B");
                 canvas.AppendLine();
                 canvas.Append('C');
-                canvas.AppendLine(); // the game ends every line so; the trailing empty line is not measured
                 var space = image.GetGlyph(' ').CellWidth;
                 var size = new Vector2I(glyphs[0].CellWidth + space + glyphs[1].CellWidth, 2 * font.Height);
+                Assert.Equal(size, canvas.MeasureSize());
+                canvas.AppendLine(); // the game ends every line so; the trailing empty line is not measured
                 Assert.Equal(size, canvas.MeasureSize());
 
                 d.Device.Clear(Argb32Color.Black);

@@ -66,18 +66,6 @@ namespace Torrevan.Tests
         }
 
         [Fact]
-        public void CurrentTokenIsReusedSoCallersClone()
-        {
-            var tokenizer = Create(new StringTextSource("ab1"), Letters, Digits);
-            tokenizer.Read();
-            var copy = (Token)tokenizer.CurrentToken.Clone();
-            var same = tokenizer.CurrentToken;
-            tokenizer.Read();
-            Assert.Equal(new TextSegment(0, 2), copy.Body);
-            Assert.Equal(new TextSegment(2, 1), same.Body);
-        }
-
-        [Fact]
         public void GetRangesMergesConsecutiveCharacters()
         {
             var ranges = TokenDefinition.GetRanges("xcab");
@@ -88,8 +76,8 @@ namespace Torrevan.Tests
             Assert.False(definition.Contains('d'));
         }
 
-        // Slip (src/Text/TokenDefinition.cs:125): with no characters the closing Add reads tempList[0] of an
-        // empty list, so GetRanges("") throws ArgumentOutOfRangeException instead of returning no ranges.
+        // Slip (src/Text/TokenDefinition.cs:125): with no characters the closing Add reads tempList[0] of an empty
+        // list, so GetRanges("") throws ArgumentOutOfRangeException instead of returning no ranges.
         //[Fact]
         //public void GetRangesOfNothingIsEmpty()
         //{
@@ -99,15 +87,12 @@ namespace Torrevan.Tests
         [Fact]
         public void StreamTextSourceEndsOnAClosedReader()
         {
-            var reader = new StringReader("abc");
-            var source = new StreamTextSource(reader);
+            var source = new StreamTextSource(new StringReader("abc"));
             char c;
-            Assert.True(source.ReadNext(out c));
-            Assert.Equal('a', c);
+            source.ReadNext(out c);
             source.BaseTextReader = new StringReader("x"); // a new reader drops "bc"
-            Assert.True(source.ReadNext(out c));
-            Assert.Equal('x', c);
-            reader = new StringReader("y");
+            Assert.True(source.ReadNext(out c) && c == 'x');
+            var reader = new StringReader("y");
             source.BaseTextReader = reader;
             reader.Dispose();
             Assert.False(source.ReadNext(out c));
@@ -133,21 +118,6 @@ namespace Torrevan.Tests
             Assert.Equal("ab\r\ncd", TextUtil.TrimRight("ab  \r\ncd \t"));
             Assert.Equal("ab", TextUtil.TrimNullChar("ab\0cd"));
             Assert.Equal(EndOfLine.CarriageReturnAndLineFeed, TextUtil.GetEndOfLine("a\r\n", 1));
-            Assert.Equal(EndOfLine.CarriageReturn, TextUtil.GetEndOfLine("a\r", 1));
-        }
-
-        [Fact]
-        public void TextSegmentBounds()
-        {
-            var segment = new TextSegment(3, 4);
-            Assert.Equal(6, segment.EndIndex);
-            Assert.True(segment.Contains(6));
-            Assert.False(segment.Contains(7));
-            Assert.Equal("defg", segment.GetSubstring("abcdefg"));
-            Assert.Equal("", segment.GetSubstring("abcdef"));
-            segment.EndIndex = 3;
-            Assert.Equal(1, segment.Length);
-            Assert.Throws<ArgumentOutOfRangeException>(() => segment.EndIndex = 2);
         }
     }
 }

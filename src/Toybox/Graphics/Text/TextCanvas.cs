@@ -203,7 +203,7 @@ void RenderCore(SpriteBuffer renderTarget, out Vector2I size)
         curPos.Y += lineHeight; // 行送り
     }
 
-    if (curPos.X == origin.X && curPos.Y > (origin.Y + lineHeight)) {
+    if (this.currentLineCount > 1 && this.lines[this.currentLineCount - 1].Count == 0) {
         // 改行で終わっていたらlineHeight分を減らす
         size.Y -= lineHeight;
     }
