@@ -212,7 +212,7 @@ namespace PeltaRia.IO
                     switch (ch)
                     {
                         case DoubleQuoteChar:
-                            this.fieldBuilder.Append(ch);
+                            if (this.fieldBuilder.Length == 0) hasDoubleQuote = true; else this.fieldBuilder.Append(ch);
                             break;
                         case SingleQuoteChar:
                             this.fieldBuilder.Append(ch);

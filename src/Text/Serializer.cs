@@ -165,6 +165,7 @@ namespace PeltaRia.Text {
             // uppercase "X2", so a byte sequence is always written in hexadecimal.
             string stringFormat = GetStringFormat (format);
             bool spacing = IsSpacing (format);
+            int start = output.Length;
             foreach (var @byte in value) {
                 // Each byte always becomes exactly two digits, e.g. 5 gives "05", so DecodeBytes
                 // can split the text back into pairs.
@@ -177,7 +178,7 @@ namespace PeltaRia.Text {
             }
 
             // 마지막 공백을 제거합니다.
-            if (spacing && output.Length > 0) {
+            if (spacing && output.Length > start) {
                 output.Length -= 1;
             }
         }

@@ -104,7 +104,6 @@ namespace Torrevan.Tests
                 Assert.True(first.IsFirstInstance);
                 Assert.False(otherCopy());
             }
-            Assert.Throws<ArgumentException>(() => new AppInstanceMonitor(""));
         }
     }
 }

@@ -19,13 +19,6 @@ namespace Torrevan.Tests
             return new MemoryStream(output.ToArray());
         }
 
-        static byte[] ReadAll(Stream stream)
-        {
-            var copy = new MemoryStream();
-            stream.CopyTo(copy);
-            return copy.ToArray();
-        }
-
         // L11: Save, then FromStream and LoadEntry, with a stored and a deflated entry.
         [Fact]
         public void SaveThenFromStreamLoadsEveryEntry()
@@ -38,8 +31,8 @@ namespace Torrevan.Tests
 
             using (var archive = Archive.FromStream(stream))
             {
-                Assert.Equal(Csv, ReadAll(archive.LoadEntry("Unit.csv")));
-                Assert.Equal(new byte[] { 1, 2, 3 }, ReadAll(archive.LoadEntry("Unit.argb")));
+                Assert.Equal(Csv, ((MemoryStream)archive.LoadEntry("Unit.csv")).ToArray());
+                Assert.Equal(new byte[] { 1, 2, 3 }, ((MemoryStream)archive.LoadEntry("Unit.argb")).ToArray());
                 Assert.Same(Stream.Null, archive.LoadEntry("empty"));
                 Assert.Same(Stream.Null, archive.LoadEntry("missing"));
             }

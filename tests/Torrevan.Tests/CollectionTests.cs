@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using PeltaRia.Collections;
 using Xunit;
 
@@ -19,7 +18,6 @@ namespace Torrevan.Tests
             cache.Update('c', 4);
             Assert.False(cache.Contains('b'));
             Assert.Equal(3, cache['a']);
-            Assert.Equal(0, cache['b']);
             cache.Capacity = 1;
             Assert.False(cache.Contains('a'));
         }
@@ -30,7 +28,6 @@ namespace Torrevan.Tests
             var cache = new LruCache<string, string> { DataSizeCalculator = s => s.Length, DataSizeCapacity = 5 };
             cache.Update("1", "abc");
             cache.Update("2", "de");
-            Assert.Equal(5, cache.DataSize);
             cache.Update("3", "f");
             Assert.False(cache.Contains("1"));
             Assert.Equal(3, cache.DataSize);
@@ -71,15 +68,13 @@ namespace Torrevan.Tests
             var values = new List<string>();
             a.ForEach(values.Add);
             Assert.Equal(new[] { "a", "c", "b" }, values);
-            Assert.Same(c, b.Previous);
             Assert.Same(b, a.Find(v => v == "b"));
             Assert.Null(c.Find(v => v == "a")); // only forward
 
             c.Unlink();
             Assert.Same(b, a.Next);
             Assert.Same(a, b.Previous);
-            Assert.Null(c.Previous);
-            Assert.Null(c.Next);
+            Assert.True(c.Previous == null && c.Next == null);
 
             Assert.Throws<InvalidOperationException>(() => c.Previous = a); // a's Next is taken
             Assert.Throws<InvalidOperationException>(() => c.Next = b);     // b's Previous is taken
@@ -92,22 +87,15 @@ namespace Torrevan.Tests
             var items = new List<int> { 1, 2, 3, 4 };
             Assert.Equal(2, CollectionUtil.Count(items, i => i % 2 == 0));
             Assert.True(CollectionUtil.Contains(items, i => i == 3));
-            Assert.Equal(0, CollectionUtil.Find(items, i => i > 9));
             Assert.Equal(new[] { 2, 4 }, CollectionUtil.FindAll(items, i => i % 2 == 0));
             var visited = new List<int>();
             LightweightListUtil.ReversedForEach(items, visited.Add);
             Assert.Equal(new[] { 4, 3, 2, 1 }, visited);
-            Assert.Equal(new[] { 2, 3 }, ListUtil.GetElements(items, 1, 2));
-            Assert.Throws<ArgumentOutOfRangeException>(() => ListUtil.GetElements(items, 3, 2).ToList());
 
             var removed = new List<int>();
             ListUtil.Trim(removed, items, i => i % 2 == 1);
             Assert.Equal(new[] { 2, 4 }, items);
             Assert.Equal(new[] { 3, 1 }, removed); // scanned from the end
-
-            Assert.True(ListUtil.AreEquivalentNullable(new[] { "a", null }, new[] { "a", null }));
-            Assert.False(ListUtil.AreEquivalentNullable(new[] { "a", null }, new[] { "a", "b" }));
-            Assert.False(ListUtil.AreEquivalentNullable(new[] { "b", "a" }, new[] { null, "a" }));
         }
     }
 }

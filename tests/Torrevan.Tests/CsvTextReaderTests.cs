@@ -41,14 +41,11 @@ namespace Torrevan.Tests
             Assert.Equal(expected, FirstRow(line + "\n"));
         }
 
-        // Slip (src/IO/CsvTextReader.cs:149): only a quote at the start of the LINE opens a quoted field
-        // (hasDoubleQuote is set once from line[0]), although the comment at :154 speaks of the start of a
-        // field. "a,\"b,c\"" gives { "a", "\"b", "c\"" } instead of { "a", "b,c" }.
-        //[Fact]
-        //public void QuotedFieldAfterTheFirst()
-        //{
-        //    Assert.Equal(new[] { "a", "b,c" }, FirstRow("a,\"b,c\"\n"));
-        //}
+        [Fact]
+        public void QuotedFieldAfterTheFirst()
+        {
+            Assert.Equal(new[] { "a", "b,c" }, FirstRow("a,\"b,c\"\n"));
+        }
 
         [Fact]
         public void DisposeClosesTheInputOnlyWithCloseInput()

@@ -49,19 +49,12 @@ namespace Torrevan.Tests
             return output.ToArray();
         }
 
-        [Theory]
-        [InlineData(">A <B")]
-        [InlineData("<A")]
-        public void FooterWithoutItsHeaderThrows(string names)
-        {
-            Assert.Throws<DataChunkDocumentException>(() => Load(Write(names.Split(' '))));
-        }
-
         [Fact]
-        public void ChunkWithEmptyNameIsSkipped()
+        public void FooterMustCloseItsHeader()
         {
-            var document = Load(Write("", "A"));
-            Assert.Equal("A", document.Nodes.Single().Name);
+            Assert.Throws<DataChunkDocumentException>(() => Load(Write(">A", "<B")));
+            Assert.Throws<DataChunkDocumentException>(() => Load(Write("<A")));
+            Assert.Equal("A", Load(Write("", "A")).Nodes.Single().Name); // a nameless chunk is skipped
         }
 
         // A damaged (cut) file ends the document quietly; the cut field reads as empty.

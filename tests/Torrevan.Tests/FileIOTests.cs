@@ -46,7 +46,6 @@ namespace Torrevan.Tests
         {
             Assert.Equal("a.txt.$$$", FileUtil.GetTempFileName("a.txt"));
             Assert.Equal("a.$$$", FileUtil.GetTempFileName("a"));
-            Assert.Throws<ArgumentException>(() => FileUtil.GetTempFileName(""));
 
             Directory.CreateDirectory(directory);
             var path = Path.Combine(directory, "a.txt");

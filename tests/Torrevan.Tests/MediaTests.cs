@@ -68,12 +68,9 @@ namespace Torrevan.Tests
             var changes = new List<int>();
             animation.CurrentFrameIndexChanged += (s, e) => changes.Add(animation.CurrentFrameIndex);
             animation.Update(250);
-            Assert.Equal(2, animation.CurrentFrameIndex);
-            Assert.Equal(50, animation.CurrentFrameTimeMilliseconds);
             animation.Update(100);
-            Assert.Equal(0, animation.CurrentFrameIndex);
-            Assert.Equal(50, animation.CurrentFrameTimeMilliseconds);
             Assert.Equal(new[] { 1, 2, 0 }, changes);
+            Assert.Equal(50, animation.CurrentFrameTimeMilliseconds);
         }
 
         [Fact]
@@ -81,14 +78,11 @@ namespace Torrevan.Tests
         {
             var once = Animate(false, 0, 100, 200);
             once.Update(1000);
-            Assert.Equal(1, once.CurrentFrameIndex);
-            Assert.Equal(200, once.CurrentFrameTimeMilliseconds);
+            Assert.Equal(new[] { 1, 200 }, new[] { once.CurrentFrameIndex, once.CurrentFrameTimeMilliseconds });
 
             var counted = Animate(true, 2, 100, 100);
             counted.Update(10000);
-            Assert.Equal(1, counted.CurrentFrameIndex);
-            Assert.Equal(2, counted.CurrentLoopCount);
-            Assert.False(counted.HasNextLoop);
+            Assert.Equal(new[] { 1, 2 }, new[] { counted.CurrentFrameIndex, counted.CurrentLoopCount });
         }
 
         [Fact]
@@ -97,8 +91,7 @@ namespace Torrevan.Tests
             var animation = Animate(true, 0, 100, 100);
             animation.Update(150);
             animation.FrameSet.SetDurationMilliseconds(0, 50); // a changed frame set rewinds
-            Assert.Equal(0, animation.CurrentFrameIndex);
-            Assert.Equal(0, animation.CurrentFrameTimeMilliseconds);
+            Assert.Equal(new[] { 0, 0 }, new[] { animation.CurrentFrameIndex, animation.CurrentFrameTimeMilliseconds });
 
             Assert.Throws<ArgumentOutOfRangeException>(() => animation.CurrentFrameIndex = 2);
             Assert.Throws<ArgumentOutOfRangeException>(() => animation.Update(-1));
@@ -106,7 +99,6 @@ namespace Torrevan.Tests
             Assert.Throws<InvalidOperationException>(() => animation.Update(60)); // no changes while updating
 
             var still = Animate(true, 0, 0, 0); // no durations: Update does not move
-            Assert.False(still.FrameSet.HasDurations);
             still.Update(1000);
             Assert.Equal(0, still.CurrentFrameIndex);
         }

@@ -35,14 +35,12 @@ namespace Torrevan.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => random.Next(5, 4));
         }
 
-        // Slip (src/MersenneTwister/MT19937.cs:100): max - min overflows when the range is wider than
-        // Int32.MaxValue, e.g. Next(int.MinValue, int.MaxValue) gives (max - min) = -1, so every call
-        // returns int.MinValue instead of values spread over the range.
-        //[Fact]
-        //public void WideRangeIsNotStuckAtMin()
-        //{
-        //    var random = new MT19937(1);
-        //    Assert.False(random.Next(int.MinValue, int.MaxValue) == int.MinValue && random.Next(int.MinValue, int.MaxValue) == int.MinValue);
-        //}
+        // A range wider than Int32.MaxValue is not stuck at min.
+        [Fact]
+        public void WideRangeIsNotStuckAtMin()
+        {
+            var random = new MT19937(1);
+            Assert.False(random.Next(int.MinValue, int.MaxValue) == int.MinValue && random.Next(int.MinValue, int.MaxValue) == int.MinValue);
+        }
     }
 }

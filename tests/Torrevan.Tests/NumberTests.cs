@@ -52,7 +52,7 @@ namespace Torrevan.Tests
         }
 
         [Fact]
-        public void RoundingUpAndClamping()
+        public void RoundingClampingAndUnits()
         {
             Assert.Equal(new[] { 1, 64, 64 }, new[] { BitUtil.GetNextHighestPowerOfTwo(1), BitUtil.GetNextHighestPowerOfTwo(37), BitUtil.GetNextHighestPowerOfTwo(64) });
             Assert.Throws<ArgumentOutOfRangeException>(() => BitUtil.GetNextHighestPowerOfTwo(0));
@@ -62,11 +62,6 @@ namespace Torrevan.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => MathUtil.Clamp(1, 2, 1));
             Assert.Equal(new[] { 6, 5, 12, 0 }, new[] { MathUtil.GetGreatestCommonDivisor(12, 18), MathUtil.GetGreatestCommonDivisor(0, 5),
                 MathUtil.GetLeastCommonMultiple(4, 6), MathUtil.GetLeastCommonMultiple(0, 6) });
-        }
-
-        [Fact]
-        public void UnitConverterGoesThroughInches()
-        {
             Assert.Equal(16.0, UnitConverter.PointsToPixels(12, 96));
             Assert.Equal(25.4, UnitConverter.PixelsToMillimeters(96, 96));
             Assert.Equal(300.0, UnitConverter.MillimetersToPixels(25.4, 300));
@@ -93,9 +88,7 @@ namespace Torrevan.Tests
             var counter = new LockCounter();
             counter.Lock();
             counter.Lock();
-            Assert.False(counter.Unlock());
-            Assert.True(counter.Unlock());
-            Assert.False(counter.Unlock());
+            Assert.Equal(new[] { false, true, false }, new[] { counter.Unlock(), counter.Unlock(), counter.Unlock() });
             Assert.Equal(0, counter.LockCount);
 
             bool lockedInside = false;

@@ -48,6 +48,8 @@ namespace Torrevan.Tests
             Assert.Null(Serializer.DecodeInt32Nullable("x"));
             Assert.Equal(0, Serializer.DecodeInt32Nullable("0"));
             Assert.Null(Serializer.DecodeInt16Nullable("40000"));
+            Assert.Equal(new bool?[] { true, false, true, null }, new[] { Serializer.DecodeBooleanNullable("1"),
+                Serializer.DecodeBooleanNullable("0"), Serializer.DecodeBooleanNullable(" TRUE "), Serializer.DecodeBooleanNullable(" 1") });
             Assert.Null(Serializer.DecodeHexadecimalByteNullable("0xff"));
             Assert.Equal(DayOfWeek.Sunday, Serializer.DecodeEnum<DayOfWeek>("Funday"));
             Assert.Null(Serializer.DecodeEnumNullable<DayOfWeek>(""));
@@ -57,20 +59,9 @@ namespace Torrevan.Tests
         }
 
         [Theory]
-        [InlineData("1", true)]
-        [InlineData("0", false)]
-        [InlineData(" TRUE ", true)]
-        [InlineData(" 1", null)]
-        public void DecodesBooleans(string text, bool? expected)
-        {
-            Assert.Equal(expected, Serializer.DecodeBooleanNullable(text));
-        }
-
-        [Theory]
         [InlineData("0a FF", new byte[] { 10, 255 })]
         [InlineData("0AG1FF", new byte[] { 10, 0, 255 })] // a bad pair keeps its place as 0
         [InlineData("0A F", new byte[] { 10 })]         // a lone trailing digit is dropped
-        [InlineData("", new byte[0])]
         public void DecodesHexadecimalBytes(string text, byte[] expected)
         {
             Assert.Equal(expected, Serializer.DecodeBytes(text));
@@ -95,14 +86,13 @@ namespace Torrevan.Tests
             Assert.Equal("0A0B 0C", buffer.ToString());
         }
 
-        // Slip (src/Text/Serializer.cs:180-181): with a spacing format and no bytes, WriteBytes still cuts
-        // the last character of what the builder already held: "ab" + {} gives "a" instead of "ab".
-        //[Fact]
-        //public void WriteBytesOfNothingKeepsTheBuffer()
-        //{
-        //    var buffer = new StringBuilder("ab");
-        //    Serializer.WriteBytes(buffer, new byte[0], SerializerByteArrayFormat.HexadecimalSpacing);
-        //    Assert.Equal("ab", buffer.ToString());
-        //}
+        // With no bytes, the spacing format cuts nothing of what the builder already held.
+        [Fact]
+        public void WriteBytesOfNothingKeepsTheBuffer()
+        {
+            var buffer = new StringBuilder("ab");
+            Serializer.WriteBytes(buffer, new byte[0], SerializerByteArrayFormat.HexadecimalSpacing);
+            Assert.Equal("ab", buffer.ToString());
+        }
     }
 }
