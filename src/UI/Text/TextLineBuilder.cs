@@ -154,7 +154,7 @@ namespace PeltaRia.UI.Text {
 
 							tabUnit += this.FontTool.MeasureWidth(source[j]);
 							if (tabUnit >= tabWidth) {
-								tabUnit = 0;
+								tabUnit -= tabWidth;
 							}
 						}
 
@@ -173,7 +173,7 @@ namespace PeltaRia.UI.Text {
 				int index = segment.StartIndex + i;
 				result += source[index] == '\t' ? tabs[index] : tool.MeasureWidth(source[index]);
 
-				if (result >= max) {
+				if (result > max) {
 					return false;
 				}
 			}
