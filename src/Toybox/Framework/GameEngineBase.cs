@@ -55,7 +55,7 @@ namespace PeltaRia.Toybox.Framework
 		public Argb32Color ViewportBackgroundColor { get; set; }
 
 		/// <summary>
-		/// Gets or sets whether frames keep running while the window does not have the focus.
+		/// Gets or sets whether frames keep running while the window's form is not the active form.
 		/// </summary>
 		public bool KeepFocus { get; set; }
 
@@ -150,7 +150,7 @@ namespace PeltaRia.Toybox.Framework
 
 		private void Timer_Tick(object sender, EventArgs e)
 		{
-			if (this.FrameTimer.BeginFrame() && (this.KeepFocus || this.Window.ContainsFocus))
+			if (this.FrameTimer.BeginFrame() && (this.KeepFocus || Form.ActiveForm == this.Window.FindForm()))
 			{
 				this.RunFrame();
 			}

@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using PeltaRia.Games.Torrevan;
+using PeltaRia.Games.Torrevan.Core;
+using PeltaRia.Games.Torrevan.UI;
+using PeltaRia.Geometry;
+using PeltaRia.IO.DataChunks;
+using PeltaRia.Media;
+using PeltaRia.Toybox.Graphics;
+using PeltaRia.UI.Widgets.ToyboxGraphics;
+using Xunit;
+
+namespace Torrevan.Tests
+{
+    /// <summary>
+    /// The program as Main runs it: App with a settings file of its own, MainForm shown, its engine running frames
+    /// on the Windows Forms timer while the test pumps the messages.
+    /// </summary>
+    internal sealed class RunningProgram : IDisposable
+    {
+        public readonly string SettingsPath = Path.Combine(Path.GetTempPath(), "Torrevan.Tests." + Guid.NewGuid().ToString("N"), "Settings.dat");
+        public readonly App App;
+        public readonly MainForm Form;
+
+        public RunningProgram()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(this.SettingsPath));
+            this.App = new App(this.SettingsPath);
+            this.Form = new MainForm(this.App);
+            this.Form.Show();
+        }
+
+        public GameEngine Engine { get { return Get<GameEngine>(this.Form, "engine"); } }
+        public List<Unit> Units { get { return Get<List<Unit>>(this.Engine, "units"); } }
+
+        public static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        /// <summary>Pumps messages until the engine has drawn <paramref name="count"/> more frames.</summary>
+        public void WaitFrames(int count)
+        {
+            int target = this.Engine.FrameTimer.FrameCount + count;
+            var watch = Stopwatch.StartNew();
+            while (this.Engine.FrameTimer.FrameCount < target)
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "no frame");
+                Application.DoEvents();
+                Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>Raises the key down of the main widget control as Windows Forms does.</summary>
+        public void Press(Keys key)
+        {
+            var control = Get<WidgetControl>(this.Form, "mainWidgetControl");
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(key) });
+        }
+
+        public void Dispose()
+        {
+            this.Form.Dispose();
+            Directory.Delete(Path.GetDirectoryName(this.SettingsPath), true);
+        }
+    }
+
+    public class ProgramTests
+    {
+        // P1: the window opens, the settings start counting, the engine runs frames.
+        [Fact]
+        public void StartRunsFrames()
+        {
+            using (var program = new RunningProgram())
+            {
+                Assert.False(program.App.HasSettings);
+                Assert.Equal(1, program.App.Settings.StartupCount);
+                program.WaitFrames(3);
+                Assert.True(program.Form.Visible);
+            }
+        }
+
+        // P2: one frame moves every unit and draws the units with frames of Resources\Texture.pack.
+        [Fact]
+        public unsafe void AFrameMovesTheUnitsAndDrawsTheirFrames()
+        {
+            using (var program = new RunningProgram())
+            {
+                program.WaitFrames(1);
+                program.Units.First(unit => unit.UnitType == UnitType.Jellyfish).Position = new Vector2(0, 0); // on screen whatever the seed
+                var before = program.Units.ToDictionary(unit => unit, unit => unit.Position);
+                program.WaitFrames(1);
+                Assert.All(program.Units, unit => Assert.NotEqual(before[unit], unit.Position));
+
+                var engine = program.Engine;
+                var animations = RunningProgram.Get<AnimationManager>(engine, "animations");
+                var frames = new[] { "jelly1", "jelly2", "jelly3", "jelly4", "bubble1", "snow1" }
+                    .SelectMany(key => Enumerable.Range(0, 8).Select(index => animations.FindFrame(key, index)).TakeWhile(frame => frame != null))
+                    .Select(frame => frame.Bounds).ToList();
+                var textureSize = RunningProgram.Get<Texture>(engine, "unitTexture").Size;
+
+                // The frame's sprites, as SpriteBuffer.Render handed them to the device (it keeps the memory):
+                // the background first, then one sprite for each unit on screen.
+                var sprites = engine.GraphicsDevice.DebugInformation.SpriteCount;
+                Assert.InRange(sprites, 2, 1 + program.Units.Count(unit => unit.IsAlive));
+                var vertices = (SpriteVertex*)RunningProgram.Get<SpriteBuffer>(engine, "spriteBuffer").VertexBufferPointer;
+                for (int i = 1; i < sprites; i++)
+                {
+                    SpriteVertex topLeft = vertices[i * 4], bottomRight = vertices[i * 4 + 3];
+                    int x = (int)Math.Round(topLeft.TextureU * textureSize.X), y = (int)Math.Round(topLeft.TextureV * textureSize.Y);
+                    Assert.Contains(new Rectangle2I(x, y,
+                        (int)Math.Round(bottomRight.TextureU * textureSize.X) - x, (int)Math.Round(bottomRight.TextureV * textureSize.Y) - y), frames);
+                }
+            }
+        }
+
+        // P3: Space resets the world: a new set of units.
+        [Fact]
+        public void SpaceResetsTheWorld()
+        {
+            using (var program = new RunningProgram())
+            {
+                var before = program.Units.ToList();
+                program.Press(Keys.Space);
+                Assert.Equal(16 + 64 + 32, program.Units.Count);
+                Assert.Empty(program.Units.Intersect(before));
+                program.WaitFrames(1);
+            }
+        }
+
+        // P4: F2 shows the debug overlay (bars and text) in every frame, and hides it again.
+        [Fact]
+        public void F2ShowsTheDebugOverlay()
+        {
+            using (var program = new RunningProgram())
+            {
+                var engine = program.Engine;
+                program.WaitFrames(1);
+                int plain = engine.GraphicsDevice.DebugInformation.SpriteCount;
+
+                program.Press(Keys.F2);
+                Assert.True(engine.ShowDebugInformation);
+                Assert.All(engine.RootWidget.Children, bar => Assert.True(bar.Visible));
+                for (int i = 0; i < 2; i++)
+                {
+                    // The sprite buffer is rebuilt in every frame, so every frame draws the widgets again.
+                    program.WaitFrames(1);
+                    Assert.True(engine.GraphicsDevice.DebugInformation.SpriteCount > plain + 10);
+                }
+
+                program.Press(Keys.F2);
+                Assert.False(engine.ShowDebugInformation);
+                Assert.All(engine.RootWidget.Children, bar => Assert.False(bar.Visible));
+            }
+        }
+
+        // P5: S forces marine snow on and off.
+        [Fact]
+        public void SForcesMarineSnow()
+        {
+            using (var program = new RunningProgram())
+            {
+                program.Press(Keys.S);
+                Assert.True(program.Engine.ForceGenerateMarineSnow);
+                program.Press(Keys.S);
+                Assert.False(program.Engine.ForceGenerateMarineSnow);
+            }
+        }
+
+        // P6: a lost device (what R does under a debugger) is reset in the next frame, which is drawn.
+        [Fact]
+        public void ALostDeviceIsResetInTheNextFrame()
+        {
+            using (var program = new RunningProgram())
+            {
+                var engine = program.Engine;
+                program.WaitFrames(1);
+                bool reset = false;
+                engine.GraphicsDevice.Resized += (sender, e) => reset = true;
+                engine.LockWindow(() => engine.GraphicsDevice.DoDeviceLost());
+                program.WaitFrames(1);
+                Assert.True(reset);
+                Assert.Equal(GraphicsDeviceState.Idle, engine.GraphicsDevice.State);
+            }
+        }
+
+        // P7: Esc closes the window, which keeps its location; Main then saves the settings, and the next start reads them.
+        [Fact]
+        public void EscClosesAndTheSettingsAreSaved()
+        {
+            using (var program = new RunningProgram())
+            {
+                var engine = program.Engine;
+                program.Form.Location = new System.Drawing.Point(123, 45);
+                program.Press(Keys.Escape);
+                Assert.True(program.Form.IsDisposed);
+                Assert.Throws<ObjectDisposedException>(() => engine.GraphicsDevice.CheckCurrentState());
+
+                program.App.SaveSettings();
+                var next = new App(program.SettingsPath);
+                Assert.True(next.HasSettings);
+                Assert.Equal(2, next.Settings.StartupCount);
+                Assert.Equal(new System.Drawing.Point(123, 45), next.Settings.MainWindow.Location);
+            }
+        }
+
+        // P15: the settings go through a data-chunk document and come back.
+        [Fact]
+        public void SettingsRoundTrip()
+        {
+            var settings = new Settings { StartupCount = 7, TotalUptime = TimeSpan.FromSeconds(3600), FramesPerSecond = 60, AlwaysShowNotifyIcon = false };
+            settings.MainWindow.Location = new System.Drawing.Point(-5, 300);
+            settings.MainWindow.StayOnTop = true;
+            settings.MainWindow.LockPosition = true;
+            var loaded = SaveAndLoad(settings);
+            Assert.Equal(7, loaded.StartupCount);
+            Assert.Equal(TimeSpan.FromSeconds(3600), loaded.TotalUptime);
+            Assert.Equal(60, loaded.FramesPerSecond);
+            Assert.False(loaded.AlwaysShowNotifyIcon);
+            Assert.Equal(new System.Drawing.Point(-5, 300), loaded.MainWindow.Location);
+            Assert.True(loaded.MainWindow.StayOnTop);
+            Assert.False(loaded.MainWindow.HideOnMouseOver);
+            Assert.False(loaded.MainWindow.SnapToScreenEdges);
+            Assert.True(loaded.MainWindow.LockPosition);
+        }
+
+        static Settings SaveAndLoad(Settings settings)
+        {
+            var stream = new MemoryStream();
+            settings.Save(stream);
+            var loaded = new Settings();
+            loaded.Load(new MemoryStream(stream.ToArray()));
+            return loaded;
+        }
+
+        [Fact]
+        public void AFrameRateOutside30To60FallsBackTo30()
+        {
+            Assert.Equal(30, SaveAndLoad(new Settings { FramesPerSecond = 61 }).FramesPerSecond);
+        }
+
+        [Fact]
+        public void ADamagedDocumentKeepsWhatWasRead()
+        {
+            var stream = new MemoryStream();
+            new Settings { StartupCount = 7 }.Save(stream);
+            var data = stream.ToArray();
+            data[data.Length - 11] = (byte)'X';   // the footer "<Xettings" does not close "Settings"
+            Assert.Throws<DataChunkDocumentException>(() => new DataChunkDocument().Load(new MemoryStream(data)));
+            var loaded = new Settings();
+            loaded.Load(new MemoryStream(data));
+            Assert.Equal(7, loaded.StartupCount);
+        }
+
+        // KeepFocus: MainForm sets it to Visible, so a hidden window draws no frames; shown again, it goes on.
+        [Fact]
+        public void AHiddenWindowDrawsNoFrames()
+        {
+            using (var program = new RunningProgram())
+            {
+                program.WaitFrames(1);
+                program.Form.Visible = false;
+                int count = program.Engine.FrameTimer.FrameCount;
+                var watch = Stopwatch.StartNew();
+                while (watch.ElapsedMilliseconds < 300)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(1);
+                }
+                Assert.Equal(count, program.Engine.FrameTimer.FrameCount);
+                program.Form.Visible = true;
+                program.WaitFrames(1);
+            }
+        }
+
+        // The frames keep to the target rate: a frame is due once a frame time has passed, not before.
+        [Fact]
+        public void FramesKeepToTheTargetRate()
+        {
+            using (var program = new RunningProgram())
+            {
+                var timer = program.Engine.FrameTimer;
+                program.WaitFrames(1);
+                var watch = Stopwatch.StartNew();
+                program.WaitFrames(15);
+                Assert.True(watch.Elapsed.TotalSeconds >= 14 * timer.TargetFrameSeconds, watch.Elapsed.ToString());
+                Assert.InRange(program.Engine.FramesPerSecond, 1, timer.TargetFramesPerSecond + 1);
+            }
+        }
+    }
+}
