@@ -28,8 +28,10 @@ namespace Torrevan.Tests
         public readonly App App;
         public readonly MainForm Form;
 
-        public RunningProgram()
+        /// <param name="settingsPath">The settings file of an earlier run, or null for a new one.</param>
+        public RunningProgram(string settingsPath = null)
         {
+            this.SettingsPath = settingsPath ?? this.SettingsPath;
             Directory.CreateDirectory(Path.GetDirectoryName(this.SettingsPath));
             this.App = new App(this.SettingsPath);
             this.Form = new MainForm(this.App);
@@ -57,17 +59,54 @@ namespace Torrevan.Tests
             }
         }
 
+        /// <summary>Raises an event of a control or component through its protected On* method, as Windows Forms does.</summary>
+        public static void Raise(object target, string method, EventArgs e)
+        {
+            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { e });
+        }
+
         /// <summary>Raises the key down of the main widget control as Windows Forms does.</summary>
         public void Press(Keys key)
         {
-            var control = Get<WidgetControl>(this.Form, "mainWidgetControl");
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(key) });
+            Raise(Get<WidgetControl>(this.Form, "mainWidgetControl"), "OnKeyDown", new KeyEventArgs(key));
+        }
+
+        /// <summary>Raises a mouse event (OnMouseDown, OnMouseMove, ...) of the main widget control at a point of it.</summary>
+        public void Mouse(string method, MouseButtons button, int x, int y)
+        {
+            Raise(Get<WidgetControl>(this.Form, "mainWidgetControl"), method, new MouseEventArgs(button, 1, x, y, 0));
+        }
+
+        /// <summary>Clicks an item of the main window's context menu.</summary>
+        public void Click(string menuItem)
+        {
+            Get<ToolStripMenuItem>(this.Form, menuItem).PerformClick();
+        }
+
+        /// <summary>Clicks a menu item that shows a modal dialog, and runs <paramref name="action"/> on the dialog once it
+        /// is shown; the action ends by closing it. A failure closes the dialog and is thrown here.</summary>
+        public void Click<T>(string menuItem, Action<T> action) where T : Form
+        {
+            Exception failure = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 10 };
+            timer.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault(form => form.Visible);
+                if (dialog == null) return;
+                timer.Stop();
+                try { action(dialog); }
+                catch (Exception error) { failure = error; dialog.Close(); }
+            };
+            timer.Start();
+            Click(menuItem);
+            timer.Dispose();
+            if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
         public void Dispose()
         {
             this.Form.Dispose();
-            Directory.Delete(Path.GetDirectoryName(this.SettingsPath), true);
+            if (Directory.Exists(Path.GetDirectoryName(this.SettingsPath))) Directory.Delete(Path.GetDirectoryName(this.SettingsPath), true);
         }
     }
 
@@ -190,7 +229,8 @@ namespace Torrevan.Tests
             }
         }
 
-        // P7: Esc closes the window, which keeps its location; Main then saves the settings, and the next start reads them.
+        // P7: Esc closes the window, which keeps its location; Main then saves the settings, and the next start reads
+        // them back: the window's place, the toggles, the frame rate and the notification icon as the user left them.
         [Fact]
         public void EscClosesAndTheSettingsAreSaved()
         {
@@ -198,15 +238,26 @@ namespace Torrevan.Tests
             {
                 var engine = program.Engine;
                 program.Form.Location = new System.Drawing.Point(123, 45);
+                program.Click("toggleStayOnTopMenuItem");
+                program.Click("toggleLockPositionMenuItem");
+                program.App.Settings.FramesPerSecond = 60;          // as the settings dialog's OK does
+                program.App.Settings.AlwaysShowNotifyIcon = false;
                 program.Press(Keys.Escape);
                 Assert.True(program.Form.IsDisposed);
                 Assert.Throws<ObjectDisposedException>(() => engine.GraphicsDevice.CheckCurrentState());
 
                 program.App.SaveSettings();
-                var next = new App(program.SettingsPath);
-                Assert.True(next.HasSettings);
-                Assert.Equal(2, next.Settings.StartupCount);
-                Assert.Equal(new System.Drawing.Point(123, 45), next.Settings.MainWindow.Location);
+                using (var next = new RunningProgram(program.SettingsPath))
+                {
+                    Assert.True(next.App.HasSettings);
+                    Assert.Equal(2, next.App.Settings.StartupCount);
+                    Assert.Equal(new System.Drawing.Point(123, 45), next.Form.Location);
+                    Assert.True(next.Form.TopMost);
+                    Assert.True(RunningProgram.Get<ToolStripMenuItem>(next.Form, "toggleLockPositionMenuItem").Checked);
+                    Assert.False(RunningProgram.Get<ToolStripMenuItem>(next.Form, "toggleSnapToScreenEdgesMenuItem").Checked);
+                    Assert.Equal(60, next.Engine.FrameTimer.TargetFramesPerSecond);
+                    Assert.False(RunningProgram.Get<NotifyIcon>(next.Form, "mainNotifyIcon").Visible);
+                }
             }
         }
 
