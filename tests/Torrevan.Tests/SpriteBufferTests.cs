@@ -95,9 +95,9 @@ namespace Torrevan.Tests
                 drawer.DrawRectangle(new Rectangle2I(0, 0, 5, 5), Argb32Color.Transparent);
                 drawer.DrawSprite(new Vector2I(-2, 18), new Rectangle2I(8, 8, 4, 4), Argb32Color.White);
                 Assert.Equal(2, sprites.Count);
-                Assert.Equal(new Rectangle2I(15, 0, 5, 5), Target(sprites, 0));
-                Assert.Equal(new Rectangle2I(0, 18, 2, 2), Target(sprites, 1));
-                Assert.Equal(new Rectangle2I(10, 8, 2, 2), Source(sprites, 1, texture));
+                Assert.Equal(new Rectangle2I(15, 0, 5, 5), TestDevice.Target(sprites, 0));
+                Assert.Equal(new Rectangle2I(0, 18, 2, 2), TestDevice.Target(sprites, 1));
+                Assert.Equal(new Rectangle2I(10, 8, 2, 2), TestDevice.Source(sprites, 1, texture));
             }
         }
 
@@ -115,8 +115,8 @@ namespace Torrevan.Tests
                 var pixels = new int[20, 20];
                 for (var s = 0; s < sprites.Count; s++)
                 {
-                    var target = Target(sprites, s);
-                    var source = Source(sprites, s, texture);
+                    var target = TestDevice.Target(sprites, s);
+                    var source = TestDevice.Source(sprites, s, texture);
                     target.Scan(p =>
                     {
                         // Each pixel shows the texel that lies under it at scale 3.
@@ -158,20 +158,6 @@ namespace Torrevan.Tests
                         return c.Operation + " " + (BlendMode)c.Parameter;
                 }
             }).ToArray();
-        }
-
-        private static unsafe Rectangle2I Target(SpriteBuffer sprites, int sprite)
-        {
-            var v = (SpriteVertex*)sprites.VertexBufferPointer + sprite * 4;
-            return Rectangle2I.FromVertices((int)v[0].X, (int)-v[0].Y, (int)v[3].X, (int)-v[3].Y);
-        }
-
-        private static unsafe Rectangle2I Source(SpriteBuffer sprites, int sprite, Texture texture)
-        {
-            var v = (SpriteVertex*)sprites.VertexBufferPointer + sprite * 4;
-            return Rectangle2I.FromVertices(
-                (int)Math.Round(v[0].TextureU * texture.Size.X), (int)Math.Round(v[0].TextureV * texture.Size.Y),
-                (int)Math.Round(v[3].TextureU * texture.Size.X), (int)Math.Round(v[3].TextureV * texture.Size.Y));
         }
     }
 }

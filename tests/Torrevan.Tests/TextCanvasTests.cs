@@ -64,14 +64,14 @@ namespace Torrevan.Tests
                 d.Device.Clear(Argb32Color.Black);
                 canvas.Render(sprites);
                 Assert.Equal(4, sprites.Count);
-                Assert.Equal(new Rectangle2I(canvas.Position, size), Target(sprites, 0));
+                Assert.Equal(new Rectangle2I(canvas.Position, size), TestDevice.Target(sprites, 0));
                 var pens = new[] { new Vector2I(5, 7), new Vector2I(5 + glyphs[0].CellWidth + space, 7), new Vector2I(5, 7 + font.Height) };
                 for (var i = 0; i < 3; i++)
                 {
                     var target = glyphs[i].BlackBox;
                     target.Location += pens[i];
-                    Assert.Equal(target, Target(sprites, i + 1));
-                    Assert.Equal(image.GetGlyphBounds(glyphs[i]), Source(sprites, i + 1, image.Texture));
+                    Assert.Equal(target, TestDevice.Target(sprites, i + 1));
+                    Assert.Equal(image.GetGlyphBounds(glyphs[i]), TestDevice.Source(sprites, i + 1, image.Texture));
                     Assert.Equal(Argb32Color.Red.Argb, ((SpriteVertex*)sprites.VertexBufferPointer)[(i + 1) * 4].Color);
                 }
                 sprites.Render();
@@ -124,20 +124,6 @@ namespace Torrevan.Tests
         private static unsafe int Pixel(TextureBlockData data, Vector2I p)
         {
             return ((int*)data.Bits)[p.Y * data.Stride / 4 + p.X];
-        }
-
-        private static unsafe Rectangle2I Target(SpriteBuffer sprites, int sprite)
-        {
-            var v = (SpriteVertex*)sprites.VertexBufferPointer + sprite * 4;
-            return Rectangle2I.FromVertices((int)v[0].X, (int)-v[0].Y, (int)v[3].X, (int)-v[3].Y);
-        }
-
-        private static unsafe Rectangle2I Source(SpriteBuffer sprites, int sprite, Texture texture)
-        {
-            var v = (SpriteVertex*)sprites.VertexBufferPointer + sprite * 4;
-            return Rectangle2I.FromVertices(
-                (int)System.Math.Round(v[0].TextureU * texture.Size.X), (int)System.Math.Round(v[0].TextureV * texture.Size.Y),
-                (int)System.Math.Round(v[3].TextureU * texture.Size.X), (int)System.Math.Round(v[3].TextureV * texture.Size.Y));
         }
     }
 }

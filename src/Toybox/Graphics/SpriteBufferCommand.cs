@@ -24,4 +24,21 @@ namespace PeltaRia.Toybox.Graphics {
         public float TextureU;
         public float TextureV;
     }
+
+    //--------------------------------------------------
+    // スプライトバッファのコマンド
+    //--------------------------------------------------
+    /// <summary>
+    /// スプライトバッファがデバイスに渡すコマンドです。
+    /// Parameter はブレンドモードの値、テクスチャの番号、またはセグメントの番号です。
+    /// </summary>
+    internal struct SpriteBufferCommand {
+        public SpriteBufferCommandOperation Operation;
+        public int Parameter;
+
+        public SpriteBufferCommand(SpriteBufferCommandOperation operation, int parameter) {
+            this.Operation = operation;
+            this.Parameter = parameter;
+        }
+    }
 }
