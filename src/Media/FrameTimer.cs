@@ -45,18 +45,6 @@ namespace PeltaRia.Media
         }
 
         /// <summary>
-        /// 次のフレームの時刻までのミリ秒数を取得します。時刻を過ぎている場合は 0 以下です。
-        /// </summary>
-        /// <value>次のフレームの時刻までのミリ秒数。</value>
-        public int MillisecondsUntilNextFrame
-        {
-            get
-            {
-                return (int)Math.Ceiling((this.nextFrameSeconds - this.stopwatch.Elapsed.TotalSeconds) * 1000.0);
-            }
-        }
-
-        /// <summary>
         /// フレームの時刻になっていれば、その次のフレームの時刻を決めます。
         /// 1 フレーム以上遅れている場合は、遅れを取り戻さずに今から 1 フレーム後にします。
         /// </summary>

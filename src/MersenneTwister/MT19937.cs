@@ -97,7 +97,7 @@ namespace PeltaRia.MersenneTwister
 
 			// max is exclusive unless it equals min, in which case min is returned. For min 5, max
 			// 10 and fraction 0.5: 5 + (int)2.5 = 7.
-			return min + (int)(((long)max - min) * this.NextDouble());
+			return (int)(min + (long)(((long)max - min) * this.NextDouble()));
 		}
 
 		public double NextDouble()

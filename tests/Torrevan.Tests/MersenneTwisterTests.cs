@@ -35,12 +35,15 @@ namespace Torrevan.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => random.Next(5, 4));
         }
 
-        // A range wider than Int32.MaxValue is not stuck at min.
+        // A range wider than Int32.MaxValue spreads over it as a narrow one does.
         [Fact]
-        public void WideRangeIsNotStuckAtMin()
+        public void WideRangesScaleTheFraction()
         {
-            var random = new MT19937(1);
-            Assert.False(random.Next(int.MinValue, int.MaxValue) == int.MinValue && random.Next(int.MinValue, int.MaxValue) == int.MinValue);
+            MT19937 random = new MT19937(99), fractions = new MT19937(99);
+            for (int i = 0; i < 1000; i++)
+            {
+                Assert.Equal(int.MinValue + (long)(((long)int.MaxValue - int.MinValue) * fractions.NextDouble()), random.Next(int.MinValue, int.MaxValue));
+            }
         }
     }
 }

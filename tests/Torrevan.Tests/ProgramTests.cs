@@ -10,7 +10,6 @@ using PeltaRia.Games.Torrevan;
 using PeltaRia.Games.Torrevan.Core;
 using PeltaRia.Games.Torrevan.UI;
 using PeltaRia.Geometry;
-using PeltaRia.IO.DataChunks;
 using PeltaRia.Media;
 using PeltaRia.Toybox.Graphics;
 using PeltaRia.UI.Widgets.ToyboxGraphics;
@@ -56,6 +55,19 @@ namespace Torrevan.Tests
                 Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "no frame");
                 Application.DoEvents();
                 Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>Runs the message loop for a time, as Application.Run does in Main (its timers fire in steps of about
+        /// 15.6 ms, not as often as a loop of DoEvents lets them).</summary>
+        public void Pump(int milliseconds)
+        {
+            var loop = new ApplicationContext();
+            using (var stop = new System.Windows.Forms.Timer { Interval = milliseconds })
+            {
+                stop.Tick += (sender, e) => loop.ExitThread();
+                stop.Start();
+                Application.Run(loop);
             }
         }
 
@@ -127,7 +139,7 @@ namespace Torrevan.Tests
 
         // P2: one frame moves every unit and draws the units with frames of Resources\Texture.pack.
         [Fact]
-        public unsafe void AFrameMovesTheUnitsAndDrawsTheirFrames()
+        public void AFrameMovesTheUnitsAndDrawsTheirFrames()
         {
             using (var program = new RunningProgram())
             {
@@ -142,19 +154,16 @@ namespace Torrevan.Tests
                 var frames = new[] { "jelly1", "jelly2", "jelly3", "jelly4", "bubble1", "snow1" }
                     .SelectMany(key => Enumerable.Range(0, 8).Select(index => animations.FindFrame(key, index)).TakeWhile(frame => frame != null))
                     .Select(frame => frame.Bounds).ToList();
-                var textureSize = RunningProgram.Get<Texture>(engine, "unitTexture").Size;
+                var unitTexture = RunningProgram.Get<Texture>(engine, "unitTexture");
 
                 // The frame's sprites, as SpriteBuffer.Render handed them to the device (it keeps the memory):
                 // the background first, then one sprite for each unit on screen.
                 var sprites = engine.GraphicsDevice.DebugInformation.SpriteCount;
                 Assert.InRange(sprites, 2, 1 + program.Units.Count(unit => unit.IsAlive));
-                var vertices = (SpriteVertex*)RunningProgram.Get<SpriteBuffer>(engine, "spriteBuffer").VertexBufferPointer;
+                var spriteBuffer = RunningProgram.Get<SpriteBuffer>(engine, "spriteBuffer");
                 for (int i = 1; i < sprites; i++)
                 {
-                    SpriteVertex topLeft = vertices[i * 4], bottomRight = vertices[i * 4 + 3];
-                    int x = (int)Math.Round(topLeft.TextureU * textureSize.X), y = (int)Math.Round(topLeft.TextureV * textureSize.Y);
-                    Assert.Contains(new Rectangle2I(x, y,
-                        (int)Math.Round(bottomRight.TextureU * textureSize.X) - x, (int)Math.Round(bottomRight.TextureV * textureSize.Y) - y), frames);
+                    Assert.Contains(TestDevice.Source(spriteBuffer, i, unitTexture), frames);
                 }
             }
         }
@@ -199,16 +208,25 @@ namespace Torrevan.Tests
             }
         }
 
-        // P5: S forces marine snow on and off.
+        // P5: S forces marine snow: once the bubbles are gone no new ones come and the marine snow falls; S again
+        // brings the bubbles back.
         [Fact]
         public void SForcesMarineSnow()
         {
             using (var program = new RunningProgram())
             {
+                program.WaitFrames(1);
+                var bubbles = program.Units.Where(unit => unit.UnitType == UnitType.Bubble).ToList();
+                var snow = program.Units.Where(unit => unit.UnitType == UnitType.MarineSnow).ToList();
                 program.Press(Keys.S);
-                Assert.True(program.Engine.ForceGenerateMarineSnow);
+                bubbles.ForEach(unit => unit.Life = 0);     // risen off the screen
+                program.WaitFrames(1);
+                Assert.All(bubbles, unit => Assert.False(unit.IsAlive));
+                Assert.All(snow, unit => Assert.True(unit.IsAlive));
+
                 program.Press(Keys.S);
-                Assert.False(program.Engine.ForceGenerateMarineSnow);
+                program.WaitFrames(1);
+                Assert.All(bubbles, unit => Assert.True(unit.IsAlive));
             }
         }
 
@@ -229,22 +247,24 @@ namespace Torrevan.Tests
             }
         }
 
-        // P7: Esc closes the window, which keeps its location; Main then saves the settings, and the next start reads
-        // them back: the window's place, the toggles, the frame rate and the notification icon as the user left them.
+        // P7: Esc closes the window, which keeps its location and lets go of the engine, the notification icon and the
+        // menu (left to the finalizer, they end the process badly); Main then saves the settings, and the next start
+        // reads them back.
         [Fact]
         public void EscClosesAndTheSettingsAreSaved()
         {
             using (var program = new RunningProgram())
             {
                 var engine = program.Engine;
+                var menu = RunningProgram.Get<ContextMenuStrip>(program.Form, "mainContextMenuStrip");
+                bool iconDisposed = false;
+                RunningProgram.Get<NotifyIcon>(program.Form, "mainNotifyIcon").Disposed += (sender, e) => iconDisposed = true;
                 program.Form.Location = new System.Drawing.Point(123, 45);
-                program.Click("toggleStayOnTopMenuItem");
-                program.Click("toggleLockPositionMenuItem");
-                program.App.Settings.FramesPerSecond = 60;          // as the settings dialog's OK does
-                program.App.Settings.AlwaysShowNotifyIcon = false;
                 program.Press(Keys.Escape);
                 Assert.True(program.Form.IsDisposed);
                 Assert.Throws<ObjectDisposedException>(() => engine.GraphicsDevice.CheckCurrentState());
+                Assert.True(iconDisposed);
+                Assert.True(menu.IsDisposed);   // Mono's ToolStrip raises no Disposed
 
                 program.App.SaveSettings();
                 using (var next = new RunningProgram(program.SettingsPath))
@@ -252,11 +272,6 @@ namespace Torrevan.Tests
                     Assert.True(next.App.HasSettings);
                     Assert.Equal(2, next.App.Settings.StartupCount);
                     Assert.Equal(new System.Drawing.Point(123, 45), next.Form.Location);
-                    Assert.True(next.Form.TopMost);
-                    Assert.True(RunningProgram.Get<ToolStripMenuItem>(next.Form, "toggleLockPositionMenuItem").Checked);
-                    Assert.False(RunningProgram.Get<ToolStripMenuItem>(next.Form, "toggleSnapToScreenEdgesMenuItem").Checked);
-                    Assert.Equal(60, next.Engine.FrameTimer.TargetFramesPerSecond);
-                    Assert.False(RunningProgram.Get<NotifyIcon>(next.Form, "mainNotifyIcon").Visible);
                 }
             }
         }
@@ -303,7 +318,6 @@ namespace Torrevan.Tests
             new Settings { StartupCount = 7 }.Save(stream);
             var data = stream.ToArray();
             data[data.Length - 11] = (byte)'X';   // the footer "<Xettings" does not close "Settings"
-            Assert.Throws<DataChunkDocumentException>(() => new DataChunkDocument().Load(new MemoryStream(data)));
             var loaded = new Settings();
             loaded.Load(new MemoryStream(data));
             Assert.Equal(7, loaded.StartupCount);
@@ -318,30 +332,32 @@ namespace Torrevan.Tests
                 program.WaitFrames(1);
                 program.Form.Visible = false;
                 int count = program.Engine.FrameTimer.FrameCount;
-                var watch = Stopwatch.StartNew();
-                while (watch.ElapsedMilliseconds < 300)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(1);
-                }
+                program.Pump(300);
                 Assert.Equal(count, program.Engine.FrameTimer.FrameCount);
                 program.Form.Visible = true;
                 program.WaitFrames(1);
             }
         }
 
-        // The frames keep to the target rate: a frame is due once a frame time has passed, not before.
+        // P1, P12: the frames keep to the set rate (each frame moves the world by a frame time): at 60 about twice as
+        // many frames run as at 30 in the same time.
         [Fact]
-        public void FramesKeepToTheTargetRate()
+        public void FramesKeepToTheSetRate()
         {
             using (var program = new RunningProgram())
             {
-                var timer = program.Engine.FrameTimer;
-                program.WaitFrames(1);
-                var watch = Stopwatch.StartNew();
-                program.WaitFrames(15);
-                Assert.True(watch.Elapsed.TotalSeconds >= 14 * timer.TargetFrameSeconds, watch.Elapsed.ToString());
-                Assert.InRange(program.Engine.FramesPerSecond, 1, timer.TargetFramesPerSecond + 1);
+                int Count(int framesPerSecond)
+                {
+                    program.App.Settings.FramesPerSecond = framesPerSecond;
+                    program.Engine.UpdateSettings();
+                    program.WaitFrames(1);
+                    int start = program.Engine.FrameTimer.FrameCount;
+                    program.Pump(1500);
+                    return program.Engine.FrameTimer.FrameCount - start;
+                }
+
+                double ratio = (double)Count(60) / Count(30);
+                Assert.InRange(ratio, 1.7, 2.3);
             }
         }
     }

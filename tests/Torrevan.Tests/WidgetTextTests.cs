@@ -16,7 +16,8 @@ namespace Torrevan.Tests
 {
     public class WidgetTextTests
     {
-        // L6: a block per word, as wide as its glyphs, a space apart; each drawn from its image, glyphs white in alpha.
+        // L6: a block per word, as wide as its glyphs, a space apart; each drawn from its image in the theme's window text
+        // colour (black), glyphs white in alpha.
         [Fact]
         public unsafe void LabelLaysOutWordsAndTheirImagesAreDrawn()
         {
@@ -31,7 +32,6 @@ namespace Torrevan.Tests
                 root.Children.Add(label);
                 label.FontTool = tool;
                 label.Text = "Hello world";
-                label.ForegroundColor = Black;
                 var blocks = label.Children.Cast<TextBlock>().ToArray();
                 Assert.Equal(new[] { "Hello", "world" }, blocks.Select(b => b.Text));
                 Assert.Equal(new[] { R(0, 0, Width("Hello"), font.Height), R(Width("Hello "), 0, Width("world"), font.Height) }, blocks.Select(b => b.Bounds));

@@ -154,8 +154,6 @@ namespace PeltaRia.Toybox.Framework
 			{
 				this.RunFrame();
 			}
-
-			this.timer.Interval = Math.Max(1, this.FrameTimer.MillisecondsUntilNextFrame);
 		}
 
 		private void RunFrame()

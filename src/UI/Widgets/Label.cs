@@ -105,6 +105,14 @@ namespace PeltaRia.UI.Widgets {
 			text = string.Empty;
 		}
 
+		protected override void SetupRenderingContextCore() {
+			var context = RenderingContext;
+
+			if (context != null) {
+				context.Colors.AppendColorName(this, "Foreground", "WindowText");
+			}
+		}
+
 		private void UpdateTextBlocks() {
 			SuspendLayout(
 				delegate() {

@@ -88,6 +88,10 @@ namespace PeltaRia.Games.Torrevan.UI
                         engine.Dispose();
                     }
 
+                    // Under Mono the notify icon and the menu do not join components.
+                    mainNotifyIcon.Dispose();
+                    mainContextMenuStrip.Dispose();
+
                     if (components != null)
                     {
                         components.Dispose();
