@@ -3,7 +3,7 @@ using System;
 namespace PeltaRia.Geometry
 {
 	
-	public struct Vector2 : IEquatable<Vector2>
+	public struct Vector2
 	{
 		public static readonly Vector2 Zero = new Vector2();
 
@@ -50,35 +50,9 @@ namespace PeltaRia.Geometry
 			this.y = y;
 		}
 		
-		public override bool Equals(Object obj)
-		{
-			return obj is Vector2 && (Vector2)obj == this;
-		}
-		
-		public override int GetHashCode()
-		{
-			return (int)((this.x + this.y) % int.MaxValue);
-		}
-		
 		public override string ToString()
 		{
 			return String.Format(null, "{0}, {1}", this.x, this.y);
-		}
-		
-		public bool Equals(Vector2 other)
-		{
-			return other == this;
-		}
-		
-		public static bool operator ==(Vector2 lhs, Vector2 rhs)
-		{
-			return (lhs.x == rhs.x || Math.Abs(lhs.x - rhs.x) <= double.Epsilon)
-				&& (lhs.y == rhs.y || Math.Abs(lhs.y - rhs.y) <= double.Epsilon);
-		}
-
-		public static bool operator !=(Vector2 lhs, Vector2 rhs)
-		{
-			return !(lhs == rhs);
 		}
 		
 		public static Vector2 operator -(Vector2 value)
@@ -90,10 +64,6 @@ namespace PeltaRia.Geometry
 		{
 			return new Vector2(lhs.x + rhs.x, lhs.y + rhs.y);
 		}
-		
-		public static implicit operator Vector3(Vector2 value)
-		{
-			return new Vector3(value.x, value.y, 0.0);
-		}
+
 	}
 }

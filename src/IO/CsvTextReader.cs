@@ -212,7 +212,14 @@ namespace PeltaRia.IO
                     switch (ch)
                     {
                         case DoubleQuoteChar:
-                            if (this.fieldBuilder.Length == 0) hasDoubleQuote = true; else this.fieldBuilder.Append(ch);
+                            if (this.fieldBuilder.Length == 0)
+                            {
+                                hasDoubleQuote = true;
+                            }
+                            else
+                            {
+                                this.fieldBuilder.Append(ch);
+                            }
                             break;
                         case SingleQuoteChar:
                             this.fieldBuilder.Append(ch);

@@ -2,8 +2,6 @@
  * ASCII helpers. MakeFourCC puts the first character in the top byte, so a four-character code
  * written as a big-endian Int32 appears on disk in reading order ("PACK" gives 0x5041434B).
  */
-using System;
-
 namespace PeltaRia.Text {
 
     /// <summary>
@@ -27,14 +25,7 @@ namespace PeltaRia.Text {
         /// </summary>
         /// <param name="value">The four characters.</param>
         /// <returns>The four-character code.</returns>
-        /// <exception cref="T:System.ArgumentException">
-        ///   <paramref name="value"/> is null or its length is not 4.
-        /// </exception>
         public static int MakeFourCC (string value) {
-            if (value == null || value.Length != 4) {
-                throw new ArgumentException ("The value must be exactly 4 characters.", "value");
-            }
-
             return value [0] << 24 | value [1] << 16 | value [2] << 8 | value [3];
         }
     }

@@ -1,6 +1,7 @@
 /*
- * A run of consecutive characters given by its first and last character, both included. Like
- * TextSegment, StartIndex is the first code point and Length is the number of characters.
+ * A run of consecutive characters given by its first and last character, both included.
+ * StartIndex is the first code point and Length is the distance from the first character to the
+ * last, so the range holds Length + 1 characters.
  */
 namespace PeltaRia.Text {
 
@@ -20,7 +21,7 @@ namespace PeltaRia.Text {
         public int StartIndex { get; }
 
         /// <summary>
-        /// Gets the number of characters in the range.
+        /// Gets the distance from the first character to the last; the range holds one character more.
         /// </summary>
         public int Length { get; }
 
@@ -39,7 +40,7 @@ namespace PeltaRia.Text {
         /// <param name="last">The last character of the range, included in it.</param>
         public CharacterRange (char first, char last) {
             this.StartIndex = first;
-            this.Length = last - first + 1;
+            this.Length = last - first;
         }
 
         /// <summary>
@@ -50,7 +51,7 @@ namespace PeltaRia.Text {
         ///   <value>True</value> if the range contains the character, otherwise, <value>false</value>.
         /// </returns>
         public bool Contains (char value) {
-            return this.StartIndex <= value && value < this.StartIndex + this.Length;
+            return this.StartIndex <= value && value <= this.StartIndex + this.Length;
         }
     }
 

@@ -2,7 +2,6 @@
  * The exception of the Toybox graphics layer: the device could not be created, reset or driven.
  */
 using System;
-using System.Runtime.Serialization;
 
 namespace PeltaRia.Toybox {
 
@@ -12,17 +11,11 @@ namespace PeltaRia.Toybox {
     [Serializable]
     public class ToyboxException : Exception {
 
-        public ToyboxException ()
-            : base () { }
-
         public ToyboxException (string message)
             : base (message) { }
 
         public ToyboxException (string message, Exception inner)
             : base (message, inner) { }
-
-        protected ToyboxException (SerializationInfo info, StreamingContext context)
-            : base (info, context) { }
     }
 
 }

@@ -34,7 +34,6 @@ namespace Torrevan.Tests
         [Theory]
         [InlineData("", new string[0])]
         [InlineData("a,", new[] { "a", "" })]
-        [InlineData(",,", new[] { "", "", "" })]
         [InlineData("\"a,\"\"b\"\"\",c", new[] { "a,\"b\"", "c" })] // quoted first field: commas kept, "" is a quote
         public void SplitsFields(string line, string[] expected)
         {

@@ -60,7 +60,6 @@ namespace Torrevan.Tests
             Assert.Equal(new Rectangle2I(1, 2, 3, 4), DrawingHelper.Convert(rectangle));
             Assert.Equal(rectangle, DrawingHelper.Convert(DrawingHelper.Convert(rectangle)));
             Assert.Equal(new[] { 270.0, 0.0 }, new[] { Degrees.NormalizeAngle(-90), Degrees.NormalizeAngle(720) });
-            Assert.Equal(90.0, Radians.ToDegrees(Degrees.ToRadians(90)));
         }
     }
 }

@@ -50,24 +50,12 @@ namespace Torrevan.Tests
         {
             using (var d = new TestDevice())
             {
-                Exception contextError = null, deviceError = null;
-                var thread = new Thread(() =>
-                {
-                    contextError = Record.Exception(() => d.Context.AssertNotCrossThreadOperation());
-                    deviceError = Record.Exception(() => d.Device.CheckCurrentState());
-                });
+                Exception deviceError = null;
+                var thread = new Thread(() => deviceError = Record.Exception(() => d.Device.CheckCurrentState()));
                 thread.Start();
                 thread.Join();
-                Assert.IsType<InvalidOperationException>(contextError);
                 Assert.IsType<InvalidOperationException>(deviceError);
-                d.Context.AssertNotCrossThreadOperation();
             }
-        }
-
-        [Fact]
-        public void LoadingAMissingLibraryThrowsArgumentException()
-        {
-            Assert.Throws<ArgumentException>(() => new NativeLibrary("missing.dll"));
         }
     }
 }

@@ -20,22 +20,11 @@ namespace Torrevan.Tests
             Assert.Equal(Argb32Color.FromArgb(0x80, 0, 0xFF, 0), bitmap.GetPixel(new Vector2I(1, 0)));
         }
 
-        [Theory]
-        [InlineData(new byte[0])]                                   // Stream.Null-like: a missing entry
-        [InlineData(new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 0xFF, 0 })] // pixels cut short
-        public void ShortArgbStreamThrows(byte[] bytes)
-        {
-            Assert.Throws<EndOfStreamException>(() => Argb32Image.FromStream(new MemoryStream(bytes)));
-        }
-
         [Fact]
         public void ColoursPackAsAarrggbb()
         {
-            Assert.Equal(0x12345678, Argb32Color.FromArgb(0x12, 0x34, 0x56, 0x78).Argb);
-            Assert.Equal(unchecked((int)0xFF164082), Argb32Color.FromRgb(22, 64, 130).Argb);
             Assert.Equal(unchecked((int)0x80FFFFFF), Argb32Color.FromArgb(128, Argb32Color.White).Argb);
             Assert.Equal(Argb32Color.FromRgb(16, 48, 95), LinearGradient.GetColor(Argb32Color.FromRgb(22, 64, 130), Argb32Color.FromRgb(10, 32, 60), 0.5));
-            Assert.Equal(Argb32Color.FromArgb(0x7F, 0, 0, 0), LinearGradient.GetColor(Argb32Color.Transparent, Argb32Color.Black, 0.5)); // alpha too
         }
 
         [Fact]

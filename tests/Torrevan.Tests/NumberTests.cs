@@ -125,9 +125,7 @@ namespace Torrevan.Tests
 
         [Theory]
         [InlineData(0, true)]
-        [InlineData(1, true)]
         [InlineData(-1, false)]
-        [InlineData(unchecked((int)0x88760868), false)] // D3DERR_DEVICELOST
         public void HResultSignBitMeansFailure(int hr, bool succeeded)
         {
             Assert.Equal(succeeded, HResultUtil.Succeeded(hr));

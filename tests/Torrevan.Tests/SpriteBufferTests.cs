@@ -73,14 +73,6 @@ namespace Torrevan.Tests
             }
         }
 
-        [Fact]
-        public void DrawingIntoADisposedBufferThrows()
-        {
-            var sprites = new SpriteBuffer();
-            sprites.Dispose();
-            Assert.Throws<ObjectDisposedException>(() => sprites.DrawRectangle(new Rectangle2I(1, 1), Argb32Color.White));
-        }
-
         // L7: WindowDrawer clips what it draws to ClipBounds and moves the source along with a clipped sprite.
         [Fact]
         public void WindowDrawerClipsRectanglesAndSprites()

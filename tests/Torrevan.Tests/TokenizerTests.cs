@@ -69,7 +69,7 @@ namespace Torrevan.Tests
         public void GetRangesMergesConsecutiveCharacters()
         {
             var ranges = TokenDefinition.GetRanges("xcab");
-            Assert.Equal(new[] { "97+3", "120+1" }, ranges.Select(r => r.StartIndex + "+" + r.Length));
+            Assert.Equal(new[] { "97+2", "120+0" }, ranges.Select(r => r.StartIndex + "+" + r.Length));
             Assert.False(new TokenDefinition(1, ranges).Contains('d'));
         }
 

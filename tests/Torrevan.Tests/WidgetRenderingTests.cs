@@ -112,11 +112,10 @@ namespace Torrevan.Tests
         // Each sprite as "x, y, width, height colour", from its first and last vertex.
         internal static unsafe string[] Describe(SpriteBuffer sprites)
         {
-            var v = (SpriteVertex*)sprites.VertexBufferPointer;
             var result = new string[sprites.Count];
-            for (var i = 0; i < result.Length; i++, v += 4)
+            for (var i = 0; i < result.Length; i++)
             {
-                result[i] = S(Rectangle2I.FromVertices((int)v[0].X, -(int)v[0].Y, (int)v[3].X, -(int)v[3].Y), new Argb32Color(v[0].Color));
+                result[i] = S(TestDevice.Target(sprites, i), new Argb32Color(((SpriteVertex*)sprites.VertexBufferPointer)[i * 4].Color));
             }
 
             return result;

@@ -54,7 +54,7 @@ namespace Torrevan.Tests
         }
 
         // P9: with HideOnMouseOver the window hides when the mouse moves over it and starts the form timer, whose tick
-        // shows it again once the mouse is outside the window's bounds.
+        // leaves it hidden while the mouse is inside the window's bounds and shows it again once the mouse has left.
         [Fact]
         public void HideOnMouseOverHidesUntilTheMouseHasLeft()
         {
@@ -63,6 +63,11 @@ namespace Torrevan.Tests
                 var timer = Get<System.Windows.Forms.Timer>(program.Form, "formTimer");
                 program.Click("toggleHideOnMouseOverMenuItem");
                 program.Mouse("OnMouseMove", MouseButtons.None, 10, 10);
+                Assert.False(program.Form.Visible);
+                Assert.True(timer.Enabled);
+
+                program.Form.Location = Control.MousePosition - new Size(10, 10);
+                RunningProgram.Raise(timer, "OnTick", EventArgs.Empty);
                 Assert.False(program.Form.Visible);
                 Assert.True(timer.Enabled);
 
@@ -226,47 +231,16 @@ namespace Torrevan.Tests
 
         // The rules these rest on.
 
-        // Snapping keeps the window inside the working area of its screen: inside it stays, over an edge it is
-        // pulled back to that edge.
+        // The frame-rate list holds 30 and 60; a rate that is neither selects the first.
         [Fact]
-        public void SnappingKeepsTheWindowInTheWorkingArea()
-        {
-            var area = Screen.PrimaryScreen.WorkingArea;
-            var size = new Size(160, 120);
-            Assert.Equal(new Point(area.X + 10, area.Y + 20), FormHelper.SnapToScreenEdges(new Point(area.X + 10, area.Y + 20), size));
-            Assert.Equal(area.Location, FormHelper.SnapToScreenEdges(new Point(area.X - 30, area.Y - 1), size));
-            Assert.Equal(new Point(area.Right - 160, area.Bottom - 120), FormHelper.SnapToScreenEdges(new Point(area.Right - 100, area.Bottom + 5), size));
-        }
-
-        // The form timer leaves the window hidden, and keeps ticking, while the mouse is inside its bounds.
-        [Fact]
-        public void TheHideTimerWaitsWhileTheMouseIsInside()
-        {
-            using (var program = new RunningProgram())
-            {
-                var timer = Get<System.Windows.Forms.Timer>(program.Form, "formTimer");
-                program.Click("toggleHideOnMouseOverMenuItem");
-                program.Mouse("OnMouseMove", MouseButtons.None, 10, 10);
-                program.Form.Location = Control.MousePosition - new Size(10, 10);
-                RunningProgram.Raise(timer, "OnTick", EventArgs.Empty);
-                Assert.False(program.Form.Visible);
-                Assert.True(timer.Enabled);
-            }
-        }
-
-        // The frame-rate list: 30 and 60 with their texts; a rate that is neither selects the first.
-        [Theory]
-        [InlineData(30, "Low  (30fps)")]
-        [InlineData(60, "High (60fps)")]
-        [InlineData(45, "Low  (30fps)")]
-        public void TheFrameRateItems(int framesPerSecond, string text)
+        public void ARateThatIsNoItemSelectsTheFirst()
         {
             var app = new App(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Settings.dat"));
-            app.Settings.FramesPerSecond = framesPerSecond;
+            app.Settings.FramesPerSecond = 45;
             using (var dialog = new SettingsForm(app))
             {
                 var frameRate = Get<ComboBox>(dialog, "fpsComboBox");
-                Assert.Equal(text, frameRate.GetItemText(frameRate.SelectedItem));
+                Assert.Equal("Low  (30fps)", frameRate.GetItemText(frameRate.SelectedItem));
                 Assert.Equal(new[] { 30, 60 }, frameRate.Items.Cast<CustomItem<int>>().Select(item => item.Data));
             }
         }

@@ -144,7 +144,6 @@ namespace PeltaRia.Toybox.Graphics {
         this.Device.DrawSprites(this);
         var information = this.Device.DebugInformation;
         information.SpriteCount += this.Count;
-        information.CommandCount += this.commands.Count;
       }
 
       // The next batch issues its texture and blend mode again: a device reset forgets them.
@@ -166,9 +165,6 @@ namespace PeltaRia.Toybox.Graphics {
     }
 
     private unsafe void Add(Texture texture, Rectangle2I destinationBounds, Rectangle2I sourceBounds, Argb32Color color, Matrix3F transform) {
-      if (this.vertices == IntPtr.Zero) {
-        throw new ObjectDisposedException(null);
-      }
       if (this.Count == MaximumCount) {
         throw new InvalidOperationException("Too many sprites.");
       }

@@ -12,19 +12,10 @@ namespace PeltaRia.Toybox.Graphics {
     }
 
     /// <summary>
-    /// Gets the number of commands.
-    /// </summary>
-    public int CommandCount {
-      get;
-      internal set;
-    }
-
-    /// <summary>
     /// Sets the counts to zero.
     /// </summary>
     public void Reset() {
       this.SpriteCount = 0;
-      this.CommandCount = 0;
     }
   }
 }

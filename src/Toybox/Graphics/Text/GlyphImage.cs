@@ -75,7 +75,7 @@ public unsafe void Update(GraphicsDevice device, IEnumerable<CharacterRange> cha
 
     // GetGlyphCoreメソッドはglyphs辞書に取得したグリフを登録するため、全てのグリフをglyphs辞書に登録します。
     foreach (var characterRange in characters) {
-        for (int i = 0; i < characterRange.Length; i++) {
+        for (int i = 0; i <= characterRange.Length; i++) {
             this.GetGlyphCore((char) (characterRange.StartIndex + i));
         }
     }
