@@ -64,6 +64,5 @@ namespace PeltaRia.Geometry
 		{
 			return new Vector2(lhs.x + rhs.x, lhs.y + rhs.y);
 		}
-
 	}
 }

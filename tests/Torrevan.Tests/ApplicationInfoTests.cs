@@ -1,4 +1,3 @@
-using System;
 using PeltaRia.Toybox;
 using Xunit;
 
