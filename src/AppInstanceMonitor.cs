@@ -73,10 +73,22 @@ namespace PeltaRia
 			{
 				return false;
 			}
+			catch (UnauthorizedAccessException)
+			{
+				return false;
+			}
 
 			// A zero timeout makes WaitOne return at once: true only when no other holder owns the
-			// mutex, and then this instance becomes the owner.
-			return this.mutex.WaitOne(0, false);
+			// mutex, and then this instance becomes the owner. A mutex that an ended copy left
+			// unreleased is abandoned, and the wait takes it over.
+			try
+			{
+				return this.mutex.WaitOne(0, false);
+			}
+			catch (AbandonedMutexException)
+			{
+				return true;
+			}
 		}
 
 		private static string GetAssemblyMutexName(Assembly assembly)

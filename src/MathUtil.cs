@@ -39,9 +39,9 @@ namespace PeltaRia
 			if (value1 == 0 || value2 == 0)
 				return 0;
 
-			// The product is divided by the common divisor: 4 and 6 give 24 / 2 = 12. If either
-			// value is zero the result is 0.
-			return (value1 * value2) / MathUtil.GetGreatestCommonDivisor(value1, value2);
+			// One value is divided by the common divisor before the product, so the product stays
+			// in range: 4 and 6 give 4 / 2 * 6 = 12. If either value is zero the result is 0.
+			return (value1 / MathUtil.GetGreatestCommonDivisor(value1, value2)) * value2;
 		}
 
 		public static int GetGreatestCommonDivisor(int value1, int value2)

@@ -33,7 +33,7 @@ namespace PeltaRia.Collections
 			var indexes = new int[ count ];
 			for ( int i = indexes.Length - 1; i >= 0; --i )
 			{
-				indexes[i] = startIndex + i;
+				indexes[indexes.Length - 1 - i] = startIndex + i;
 			}
 			return indexes;
 		}

@@ -91,6 +91,8 @@ namespace PeltaRia.Collections
 			if ( nodes.TryGetValue( key, out node ) )
 			{
 				value = node.Value.Value;
+				list.Remove( node );
+				list.AddLast( node );
 				return true;
 			}
 			value = default( TValue );

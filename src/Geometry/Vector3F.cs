@@ -62,7 +62,7 @@ namespace PeltaRia.Geometry
 		{
 			get
 			{
-				return Math.Abs(this.Magnitude - 1.0) <= double.Epsilon;
+				return Math.Abs(this.Magnitude - 1.0) <= 1e-6;
 			}
 		}
 		

@@ -869,6 +869,8 @@ namespace PeltaRia.Text {
                 }
                 catch (InvalidCastException) {
                 }
+                catch (OverflowException) {
+                }
             }
 
             // On failure the out value is the zero value of the enumeration.

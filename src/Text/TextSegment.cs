@@ -165,8 +165,9 @@ namespace PeltaRia.Text {
         /// <value>True</value> if the segment contains the index, otherwise, <value>false</value>.
         /// </returns>
         public bool Contains (int index) {
-            // Both bounds are inclusive: (3,4) contains 3 through 6 but not 7.
-            return this.startIndex <= index && index <= this.EndIndex;
+            // Both bounds are inclusive: (3,4) contains 3 through 6 but not 7; an empty segment
+            // contains no index.
+            return this.length > 0 && this.startIndex <= index && index <= this.EndIndex;
         }
 
         /// <summary>

@@ -121,8 +121,10 @@ namespace PeltaRia.Text {
             }
 
             // The last run has no gap after it, so it is closed after the loop; "abcx" gives two
-            // ranges, a to c and x to x.
-            container.Add (new CharacterRange (tempList [start], tempList [tempList.Count - 1]));
+            // ranges, a to c and x to x, and no characters give no range.
+            if (tempList.Count > 0) {
+                container.Add (new CharacterRange (tempList [start], tempList [tempList.Count - 1]));
+            }
         }
     }
 

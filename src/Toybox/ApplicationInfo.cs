@@ -2,8 +2,8 @@
  * Collects descriptive data about an assembly: its version and file location from the assembly
  * itself, product name and title from its attributes, and a caption built from title and version.
  * One instance for the program's entry assembly is created once, when the type is first used, and
- * is shared through Entry. Every string property returns an empty string instead of null, and
- * Version returns version 0.0 when none was read.
+ * is shared through Entry (null when there is no entry assembly). Every string property returns
+ * an empty string instead of null, and Version returns version 0.0 when none was read.
  */
 using System;
 using System.Reflection;
@@ -18,7 +18,7 @@ namespace PeltaRia.Toybox {
     public class ApplicationInfo {
 
         // 엔트리 정보
-        private static readonly ApplicationInfo entry = new ApplicationInfo (Assembly.GetEntryAssembly ());
+        private static readonly ApplicationInfo entry = (Assembly.GetEntryAssembly () != null) ? new ApplicationInfo (Assembly.GetEntryAssembly ()) : null;
 
         private Version version;
         private string path;
@@ -78,7 +78,7 @@ namespace PeltaRia.Toybox {
         }
 
         /// <summary>
-        /// Gets the <see cref="T:ApplicationInfo"/> of the entry assembly.
+        /// Gets the <see cref="T:ApplicationInfo"/> of the entry assembly, or null when there is none.
         /// </summary>
         public static ApplicationInfo Entry {
             get {

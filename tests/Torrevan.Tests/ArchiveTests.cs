@@ -38,6 +38,24 @@ namespace Torrevan.Tests
             }
         }
 
+        // Saving an archive read from a stream keeps the entries that were never loaded.
+        [Fact]
+        public void SaveKeepsTheEntriesThatWereNotLoaded()
+        {
+            var output = new MemoryStream();
+            using (var archive = Archive.FromStream(Save(
+                new ArchiveEntry { Name = "Unit.csv", Data = Csv, CompressionMethod = ArchiveCompressionMethod.Deflate },
+                new ArchiveEntry { Name = "Unit.argb", Data = new byte[] { 1, 2, 3 } })))
+            {
+                archive.Save(output);
+            }
+            using (var archive = Archive.FromStream(new MemoryStream(output.ToArray())))
+            {
+                Assert.Equal(Csv, ((MemoryStream)archive.LoadEntry("Unit.csv")).ToArray());
+                Assert.Equal(new byte[] { 1, 2, 3 }, ((MemoryStream)archive.LoadEntry("Unit.argb")).ToArray());
+            }
+        }
+
         // Offsets in a one-entry archive named "a": 4 signature, 2 count, 1 name length, 1 name, 4 data length, 1 method.
         [Theory]
         [InlineData(0, (byte)'K')]   // signature

@@ -7,7 +7,7 @@ namespace Torrevan.Tests
 {
     public class CollectionTests
     {
-        // L16: the least recently updated entry goes first when the count passes Capacity.
+        // L16: the least recently used (updated or read) entry goes first when the count passes Capacity.
         [Fact]
         public void LruCacheEvictsTheOldestEntry()
         {
@@ -17,9 +17,10 @@ namespace Torrevan.Tests
             cache.Update('a', 3); // 'a' becomes the newest
             cache.Update('c', 4);
             Assert.False(cache.Contains('b'));
-            Assert.Equal(3, cache['a']);
+            Assert.Equal(3, cache['a']); // read, 'a' becomes the newest again
             cache.Capacity = 1;
-            Assert.False(cache.Contains('a'));
+            Assert.False(cache.Contains('c'));
+            Assert.True(cache.Contains('a'));
         }
 
         [Fact]
@@ -91,6 +92,7 @@ namespace Torrevan.Tests
             var visited = new List<int>();
             LightweightListUtil.ReversedForEach(items, visited.Add);
             Assert.Equal(new[] { 4, 3, 2, 1 }, visited);
+            Assert.Equal(new[] { 4, 3, 2 }, ListUtil.GetIndexesLast(2, 3));
 
             var removed = new List<int>();
             ListUtil.Trim(removed, items, i => i % 2 == 1);

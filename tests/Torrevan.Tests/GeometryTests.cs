@@ -16,6 +16,7 @@ namespace Torrevan.Tests
             Assert.Equal(new Vector2I(2, -2), Vector2I.Truncate(new Vector3F(2.6f, -2.6f, 0)));
             Assert.Equal(new Vector3I(-3, 6, -3), Vector3I.Cross(new Vector3I(1, 2, 3), new Vector3I(4, 5, 6)));
             Assert.Equal(new Vector3F(0, 0, -1), Vector3F.CrossLeftHanded(new Vector3F(1, 0, 0), new Vector3F(0, 1, 0)));
+            Assert.True(Vector3F.Normalize(new Vector3F(1, 1, 1)).IsUnit);
 
             var bounds = new Rectangle2I(2, 3, 4, 5);
             Assert.Equal(new[] { true, false }, new[] { bounds.Contains(new Vector2I(5, 7)), bounds.Contains(new Vector2I(6, 7)) });

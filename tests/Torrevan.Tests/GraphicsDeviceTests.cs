@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading;
 using PeltaRia.Geometry;
 using PeltaRia.Media;
@@ -55,6 +56,13 @@ namespace Torrevan.Tests
                 thread.Start();
                 thread.Join();
                 Assert.IsType<InvalidOperationException>(deviceError);
+
+                // The finalizer of a device left undisposed runs Dispose(false) on the collector's thread.
+                thread = new Thread(() => deviceError = Record.Exception(() => typeof(GraphicsDevice)
+                    .GetMethod("Dispose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d.Device, new object[] { false })));
+                thread.Start();
+                thread.Join();
+                Assert.Null(deviceError);
             }
         }
     }

@@ -62,6 +62,7 @@ namespace Torrevan.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => MathUtil.Clamp(1, 2, 1));
             Assert.Equal(new[] { 6, 5, 12, 0 }, new[] { MathUtil.GetGreatestCommonDivisor(12, 18), MathUtil.GetGreatestCommonDivisor(0, 5),
                 MathUtil.GetLeastCommonMultiple(4, 6), MathUtil.GetLeastCommonMultiple(0, 6) });
+            Assert.Equal(300000, MathUtil.GetLeastCommonMultiple(50000, 60000)); // the product passes int.MaxValue
             Assert.Equal(16.0, UnitConverter.PointsToPixels(12, 96));
             Assert.Equal(25.4, UnitConverter.PixelsToMillimeters(96, 96));
             Assert.Equal(300.0, UnitConverter.MillimetersToPixels(25.4, 300));

@@ -168,6 +168,26 @@ namespace Torrevan.Tests
             }
         }
 
+        // A jellyfish that dies comes back with the frames of the key it drew.
+        [Fact]
+        public void AResetJellyfishTakesTheFramesOfItsNewKey()
+        {
+            using (var program = new RunningProgram())
+            {
+                var animations = RunningProgram.Get<AnimationManager>(program.Engine, "animations");
+                var jellyfish = program.Units.First(unit => unit.UnitType == UnitType.Jellyfish);
+                var keys = new HashSet<string>();
+                for (int i = 0; i < 20; i++)
+                {
+                    jellyfish.Life = 0;
+                    program.WaitFrames(1);
+                    keys.Add(jellyfish.AnimationKey);
+                    Assert.Same(animations.FindFrameSet(jellyfish.AnimationKey), jellyfish.Animation.FrameSet);
+                }
+                Assert.True(keys.Count > 1);
+            }
+        }
+
         // P3: Space resets the world: a new set of units.
         [Fact]
         public void SpaceResetsTheWorld()

@@ -52,6 +52,7 @@ namespace Torrevan.Tests
                 Serializer.DecodeBooleanNullable("0"), Serializer.DecodeBooleanNullable(" TRUE "), Serializer.DecodeBooleanNullable(" 1") });
             Assert.Null(Serializer.DecodeHexadecimalByteNullable("0xff"));
             Assert.Equal(DayOfWeek.Sunday, Serializer.DecodeEnum<DayOfWeek>("Funday"));
+            Assert.Equal(DayOfWeek.Sunday, Serializer.DecodeEnum<DayOfWeek>("99999999999"));
             Assert.Null(Serializer.DecodeEnumNullable<DayOfWeek>(""));
             Assert.Equal(DayOfWeek.Friday, Serializer.DecodeEnumNullable<DayOfWeek>("friday"));
             Assert.Null(Serializer.DecodeDateTimeNullable(" 2026-01-01", new[] { "yyyy-MM-dd" }));

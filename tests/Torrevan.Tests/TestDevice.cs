@@ -8,7 +8,7 @@ namespace Torrevan.Tests
 {
     /// <summary>
     /// A graphics device on a real window (a Form under Xvfb) owned by the calling thread.
-    /// Always dispose it on that thread: the device's finalizer asserts the owning thread.
+    /// Dispose it on that thread.
     /// </summary>
     internal sealed class TestDevice : IDisposable
     {

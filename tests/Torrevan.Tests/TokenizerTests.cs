@@ -55,6 +55,7 @@ namespace Torrevan.Tests
             tokenizer.Reset();
             tokenizer.SourceSegment = lines[0];
             Assert.Equal(new[] { "2:0+2", "2:3+2" }, ReadAll(tokenizer));
+            Assert.False(new TextSegment(0, 0).Contains(0)); // an empty segment holds no index
         }
 
         // A definition with no ranges matches every character and wins over those appended after it.
@@ -71,6 +72,7 @@ namespace Torrevan.Tests
             var ranges = TokenDefinition.GetRanges("xcab");
             Assert.Equal(new[] { "97+2", "120+0" }, ranges.Select(r => r.StartIndex + "+" + r.Length));
             Assert.False(new TokenDefinition(1, ranges).Contains('d'));
+            Assert.Empty(TokenDefinition.GetRanges(""));
         }
 
         [Fact]

@@ -89,6 +89,10 @@ namespace PeltaRia.IO.DataChunks
             }
 
             byte[] data = this.ReadChunkData(dataLength);
+            if (data == null)
+            {
+                return false;
+            }
 
             this.currentChunk.Name = name;
             this.currentChunk.Data = data;

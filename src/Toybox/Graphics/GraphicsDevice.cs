@@ -440,15 +440,15 @@ namespace PeltaRia.Toybox.Graphics
 
 					if (!Object.ReferenceEquals(this.renderTarget, value))
 					{
-						this.renderTarget = value;
-
-						Texture texture = (this.renderTarget != null) ? this.renderTarget.Texture : null;
+						Texture texture = (value != null) ? value.Texture : null;
 						Int32 hr = NativeMethods.Toybox_GraphicsDevice_SetRenderTarget(this.nativeInstance, (texture != null) ? texture.NativeInstancePointer : IntPtr.Zero);
 
 						if (HResultUtil.Failed(hr))
 						{
 							throw new InvalidOperationException("Cannot set the render target.");
 						}
+
+						this.renderTarget = value;
 
 						if ((this.renderTarget != null) && (texture != null))
 						{
@@ -964,9 +964,9 @@ namespace PeltaRia.Toybox.Graphics
 		/// <param name="disposing">true if Dispose method was called explicitly.</param>
 		protected virtual void Dispose(Boolean disposing)
 		{
-			if (this.initialized)
+			if (disposing && this.initialized)
 			{
-				// Check only if it is been initialized.
+				// Check only if it has been initialized, and not in the finalizer, which runs on its own thread.
 				this.AssertNotCrossThreadOperation();
 			}
 

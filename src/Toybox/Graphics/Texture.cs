@@ -58,7 +58,7 @@ namespace PeltaRia.Toybox.Graphics {
       get {
         switch (this.Pool) {
           case TexturePool.Device:
-            return false;
+            return this.Usage == TextureUsage.Dynamic;
           case TexturePool.Managed:
           case TexturePool.SystemMemory:
             return true;

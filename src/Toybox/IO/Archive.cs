@@ -61,7 +61,8 @@ public Stream LoadEntry(string name)
         if (entry.Data == null && entry.Length > 0) {
             this.SourceStream.Position = entry.Offset;
             byte[] data = new byte[entry.Length];
-            this.SourceStream.Read(data, 0, data.Length);
+            int read = 0, count;
+            while (read < data.Length && (count = this.SourceStream.Read(data, read, data.Length - read)) > 0) read += count;
 
             switch (entry.CompressionMethod) {
 			case ArchiveCompressionMethod.None:
@@ -99,6 +100,7 @@ public void Save(Stream output)
     output.Write(buf, 0, 2);
 
     foreach (var entry in this.Entries) {
+        if (entry.Data == null && this.SourceStream != null) this.LoadEntry(entry.Name); // 未読込のエントリを読み込む
         var nameBuffer = encoding.GetBytes(entry.Name);
         output.WriteByte((byte) (nameBuffer.Length - 1));
         output.Write(nameBuffer, 0, nameBuffer.Length);
@@ -387,7 +389,7 @@ protected override void InsertItem(int index, ArchiveEntry item)
 
 protected override void SetItem(int index, ArchiveEntry item)
 {
-    this.AssertValidEntryName(item.Name);
+    if (this[index].Name != item.Name) this.AssertValidEntryName(item.Name);
     base.SetItem(index, item);
 }
 

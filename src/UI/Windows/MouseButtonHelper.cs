@@ -47,7 +47,7 @@ namespace PeltaRia.UI.Windows
 		public static bool Contains(MouseButtons buttons, MouseButton button)
 		{
 			var value = Convert(button);
-			return ((buttons & value) == value);
+			return (value != MouseButtons.None && (buttons & value) == value);
 		}
 
 		/// <summary>

@@ -428,6 +428,7 @@ namespace PeltaRia.Games.Torrevan.Core
             target.Velocity = Vector2.Zero;
             target.Acceleration = Vector2.Zero;
             target.AnimationKey = jellyfishAnimationKeys[random.Next(jellyfishAnimationKeys.Length)];
+            target.Animation.FrameSet = this.animations.FindFrameSet(target.AnimationKey);
 
             byte r = (byte)((random.NextDouble() > 0.95) ? 200 : 255);
             byte g = (byte)((random.NextDouble() > 0.95) ? 200 : 255);
