@@ -360,7 +360,7 @@ namespace Torrevan.Tests
         }
 
         // P1, P12: the frames keep to the set rate (each frame moves the world by a frame time): at 60 about twice as
-        // many frames run as at 30 in the same time. A loaded machine gives fewer timer ticks, down to about 1.5 times
+        // many frames run as at 30 in the same time. A loaded machine gives fewer timer ticks, down to about 1.4 times
         // as many; frames that wait out the timer's steps run at 1.1 to 1.2 times.
         [Fact]
         public void FramesKeepToTheSetRate()
