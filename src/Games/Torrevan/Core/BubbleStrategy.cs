@@ -6,8 +6,8 @@ namespace PeltaRia.Games.Torrevan.Core
 {
     internal class BubbleStrategy : IUnitStrategy
     {
-        private Timer actionTimer1;
-        private Timer actionTimer2;
+        private Timer directionTimer;
+        private Timer colorTimer;
 
         public Unit Unit { get; private set; }
 
@@ -19,16 +19,16 @@ namespace PeltaRia.Games.Torrevan.Core
             }
 
             Unit = unit;
-            actionTimer1 = new Timer();
-            actionTimer1.Fire += (sender, e) => UpdateDirection(sender as Timer);
-            actionTimer2 = new Timer();
-            actionTimer2.Fire += (sender, e) => UpdateColor(sender as Timer);
+            directionTimer = new Timer();
+            directionTimer.Fire += (sender, e) => UpdateDirection(sender as Timer);
+            colorTimer = new Timer();
+            colorTimer.Fire += (sender, e) => UpdateColor(sender as Timer);
         }
 
         public void Update(double elapsedSeconds)
         {
-            actionTimer1.Update(elapsedSeconds);
-            actionTimer2.Update(elapsedSeconds);
+            directionTimer.Update(elapsedSeconds);
+            colorTimer.Update(elapsedSeconds);
         }
 
         private void UpdateDirection(Timer timer)
