@@ -478,8 +478,8 @@ namespace PeltaRia.Games.Torrevan.Core
 
                 AnimationFrame frame = this.animations.FindFrame(unit.AnimationKey, unit.Animation.CurrentFrameIndex);
                 Rectangle2I bounds = frame.Bounds;
-                Vector2I screenBounds = bounds.Size * unit.SizeScaling;
-                int radius = Unit.GetUnitRadius(screenBounds);
+                Vector2I unitSize = bounds.Size * unit.SizeScaling;
+                int radius = Unit.GetUnitRadius(unitSize);
                 
                 // Overflow left
                 if (position.X < -screenCenter.X - radius)
@@ -570,8 +570,8 @@ namespace PeltaRia.Games.Torrevan.Core
                     Vector2I origin = frame.Origin * unit.SizeScaling;
                     Rectangle2I screenBounds = new Rectangle2I(screenCenter + position - cameraOffset - origin, unitSize);
                     int radius = Unit.GetUnitRadius(unitSize);
-                    Circle2I screenRadius = new Circle2I(screenCenter + position - cameraOffset, radius);
-                    if (screenRadius.Collides(screenRectangle))
+                    Circle2I screenCircle = new Circle2I(screenCenter + position - cameraOffset, radius);
+                    if (screenCircle.Collides(screenRectangle))
                     {
                         if (unit.UnitType == UnitType.MarineSnow)
                         {

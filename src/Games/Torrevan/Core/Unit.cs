@@ -102,10 +102,10 @@ namespace PeltaRia.Games.Torrevan.Core
 
         public static int GetUnitRadius(Vector2I size)
         {
-            double num = Math.Max(size.X, size.Y);
-            num /= 2;
-            num = new Vector2(num, num).Magnitude;
-            return (int)Math.Round(num);
+            double radius = Math.Max(size.X, size.Y);
+            radius /= 2;
+            radius = new Vector2(radius, radius).Magnitude;
+            return (int)Math.Round(radius);
         }
 
     }
