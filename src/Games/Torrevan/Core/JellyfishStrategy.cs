@@ -34,8 +34,8 @@ namespace PeltaRia.Games.Torrevan.Core
 
             switch (action)
             {
-                case (JellyfishAction.Unknown):
-                case (JellyfishAction.None):
+                case JellyfishAction.Unknown:
+                case JellyfishAction.None:
 
                     action = JellyfishAction.Moving;
                     actionTimer.Seconds = random.Next(800, 1001) / 1000.0;
@@ -51,7 +51,7 @@ namespace PeltaRia.Games.Torrevan.Core
                     Unit.Animation.CurrentFrameIndex = 0;
                     break;
 
-                case (JellyfishAction.Moving):
+                case JellyfishAction.Moving:
 
                     action = JellyfishAction.None;
                     actionTimer.Seconds = random.Next(200, 401) / 1000.0;

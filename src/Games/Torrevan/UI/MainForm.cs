@@ -118,9 +118,9 @@ namespace PeltaRia.Games.Torrevan.UI
         {
             base.OnShown(e);
 
-            var wf = new WindowFinder();
+            var windowFinder = new WindowFinder();
 
-            foreach (var hWnd in wf.FindProcessWindowHandles(WindowHelper.CurrentProcessId))
+            foreach (var hWnd in windowFinder.FindProcessWindowHandles(WindowHelper.CurrentProcessId))
             {
                 if (WindowHelper.GetWindowClassName(hWnd).StartsWith("WindowsForms"))
                 {
@@ -219,10 +219,9 @@ namespace PeltaRia.Games.Torrevan.UI
             var style = WindowHelper.GetWindowLong(windowHandle, GWL_STYLE).ToInt32();
             style = (style & WS_VISIBLE) == WS_VISIBLE
                 ? WS_VISIBLE : 0;
-            const int exStyle = WS_EX_TOOLWINDOW;
 
             WindowHelper.SetWindowLong(windowHandle, GWL_STYLE, new IntPtr(style));
-            WindowHelper.SetWindowLong(windowHandle, GWL_EXSTYLE, new IntPtr(exStyle));
+            WindowHelper.SetWindowLong(windowHandle, GWL_EXSTYLE, new IntPtr(WS_EX_TOOLWINDOW));
         }
 
         #region Main Widget Control
@@ -232,7 +231,7 @@ namespace PeltaRia.Games.Torrevan.UI
             switch (e.KeyCode)
             {
                 // Space
-                case (Keys.Space):
+                case Keys.Space:
                 {
                     engine.LockWindow(() => engine.ResetWorld());
                     break;
@@ -240,19 +239,19 @@ namespace PeltaRia.Games.Torrevan.UI
 
                 #region DEBUG
 
-                case (Keys.F2):
+                case Keys.F2:
                 {
                     engine.LockWindow(() => engine.ShowDebugInformation = !engine.ShowDebugInformation);
                     break;
                 }
 
-                case (Keys.S):
+                case Keys.S:
                 {
                     engine.LockWindow(() => engine.ForceGenerateMarineSnow = !engine.ForceGenerateMarineSnow);
                     break;
                 }
 
-                case (Keys.R):
+                case Keys.R:
                 {
                     if (System.Diagnostics.Debugger.IsAttached)
                     {
@@ -271,7 +270,7 @@ namespace PeltaRia.Games.Torrevan.UI
                 #endregion DEBUG
 
                 // Escape
-                case (Keys.Escape):
+                case Keys.Escape:
                 {
                     Close();
                     break;
@@ -371,7 +370,7 @@ namespace PeltaRia.Games.Torrevan.UI
 
             switch (culture)
             {
-                case ("ja"):
+                case "ja":
                 {
                     manual = "Readme_ja.html";
                     break;
