@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using PeltaRia.IO.DataChunks;
-using DP = System.Drawing.Point;
+using System.Drawing;
 
 namespace PeltaRia.Games.Torrevan
 {
@@ -244,17 +244,17 @@ namespace PeltaRia.Games.Torrevan
 			return new TimeSpan(0, 0, seconds);
 		}
 
-		private static DP ReadPoint(byte[] source)
+		private static Point ReadPoint(byte[] source)
 		{
 			if (source == null || source.Length < 8)
 			{
-				return DP.Empty;
+				return Point.Empty;
 			}
 
 			int x = BitConverter.ReadInt32(source, 0, ByteOrder.BigEndian);
 			int y = BitConverter.ReadInt32(source, 4, ByteOrder.BigEndian);
 
-			return new DP(x, y);
+			return new Point(x, y);
 		}
 		#endregion
 
@@ -295,7 +295,7 @@ namespace PeltaRia.Games.Torrevan
 		/// </summary>
 		/// <param name="value">変換する座標</param>
 		/// <returns>変換したバイナリ値</returns>
-		private static byte[] GetBytes(DP value)
+		private static byte[] GetBytes(Point value)
 		{
 			byte[] buffer = new byte[8];
 
