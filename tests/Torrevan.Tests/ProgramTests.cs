@@ -124,7 +124,7 @@ namespace Torrevan.Tests
 
     public class ProgramTests
     {
-        // P1: the window opens, the settings start counting, the engine runs frames.
+        // The window opens, the settings start counting, the engine runs frames.
         [Fact]
         public void StartRunsFrames()
         {
@@ -137,7 +137,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P2: one frame moves every unit and draws the units with frames of Resources\Texture.pack.
+        // One frame moves every unit and draws the units with frames of Resources\Texture.pack.
         [Fact]
         public void AFrameMovesTheUnitsAndDrawsTheirFrames()
         {
@@ -188,7 +188,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P3: Space resets the world: a new set of units.
+        // Space resets the world: a new set of units.
         [Fact]
         public void SpaceResetsTheWorld()
         {
@@ -202,7 +202,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P4: F2 shows the debug overlay (bars and text) in every frame, and hides it again.
+        // F2 shows the debug overlay (bars and text) in every frame, and hides it again.
         [Fact]
         public void F2ShowsTheDebugOverlay()
         {
@@ -228,7 +228,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P5: S forces marine snow: once the bubbles are gone no new ones come and the marine snow falls; S again
+        // S forces marine snow: once the bubbles are gone no new ones come and the marine snow falls; S again
         // brings the bubbles back.
         [Fact]
         public void SForcesMarineSnow()
@@ -250,7 +250,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P6: a lost device (what R does under a debugger) is reset in the next frame, which is drawn.
+        // A lost device (what R does under a debugger) is reset in the next frame, which is drawn.
         [Fact]
         public void ALostDeviceIsResetInTheNextFrame()
         {
@@ -267,7 +267,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P7: Esc closes the window, which keeps its location and lets go of the engine, the notification icon and the
+        // Esc closes the window, which keeps its location and lets go of the engine, the notification icon and the
         // menu (left to the finalizer, they end the process badly); Main then saves the settings, and the next start
         // reads them back.
         [Fact]
@@ -296,7 +296,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P15: the settings go through a data-chunk document and come back.
+        // The settings go through a data-chunk document and come back.
         [Fact]
         public void SettingsRoundTrip()
         {

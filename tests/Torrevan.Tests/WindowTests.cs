@@ -24,7 +24,7 @@ namespace Torrevan.Tests
             return RunningProgram.Get<T>(target, field);
         }
 
-        // P8: a drag with the left button moves the window with the mouse; with snapping it stops at the working
+        // A drag with the left button moves the window with the mouse; with snapping it stops at the working
         // area's edge; with the position locked it stays.
         [Fact]
         public void DraggingMovesTheWindow()
@@ -53,7 +53,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P9: with HideOnMouseOver the window hides when the mouse moves over it and starts the form timer, whose tick
+        // With HideOnMouseOver the window hides when the mouse moves over it and starts the form timer, whose tick
         // leaves it hidden while the mouse is inside the window's bounds and shows it again once the mouse has left.
         [Fact]
         public void HideOnMouseOverHidesUntilTheMouseHasLeft()
@@ -78,7 +78,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P10: each toggle flips its setting and its check mark, and back; stay on top makes the window topmost,
+        // Each toggle flips its setting and its check mark, and back; stay on top makes the window topmost,
         // snapping pulls a window that sticks out over an edge into the working area.
         [Fact]
         public void MenuTogglesFlipTheirSettings()
@@ -110,7 +110,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P11: Hide hides the window and a left click on the notification icon shows it again. The icon shows while
+        // Hide hides the window and a left click on the notification icon shows it again. The icon shows while
         // the window is hidden, and also while it is shown when AlwaysShowNotifyIcon is set.
         [Fact]
         public void HideAndTheNotificationIcon()
@@ -132,7 +132,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P12: the settings dialog shows the current values; OK writes them and the engine takes the frame rate (the
+        // The settings dialog shows the current values; OK writes them and the engine takes the frame rate (the
         // icon goes, as the window is shown); Cancel leaves them.
         [Fact]
         public void SettingsDialogOkAppliesAndCancelLeaves()
@@ -161,7 +161,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P13: Open manual hands Readme_en.html beside the program to the shell (xdg-open under Mono; a stand-in here
+        // Open manual hands Readme_en.html beside the program to the shell (xdg-open under Mono; a stand-in here
         // writes down what it was given), Readme_ja.html for a Japanese UI culture.
         [Fact]
         public void OpenManualOpensTheReadmeForTheCulture()
@@ -203,7 +203,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // P14: About shows the caption (title and version) and the copyright from the entry assembly's attributes,
+        // About shows the caption (title and version) and the copyright from the entry assembly's attributes,
         // titled About, with the Close button, which closes it.
         [Fact]
         public void AboutShowsTheProgramAndCloses()
