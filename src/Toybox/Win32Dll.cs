@@ -1,15 +1,5 @@
 namespace PeltaRia.Toybox {
     /// <summary>
-    /// Toybox のAPIコード。
-    /// </summary>
-    public static class ToyboxDll {
-        /// <summary>
-        /// Toybox API。
-        /// </summary>
-        public const string Api = "ToyboxApi.dll";
-    }
-
-    /// <summary>
     /// Win32 API を提供する DLL ファイル名を管理します。
     /// </summary>
     public static class Win32Dll {
