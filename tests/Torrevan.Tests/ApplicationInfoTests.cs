@@ -5,7 +5,7 @@ namespace Torrevan.Tests
 {
     public class ApplicationInfoTests
     {
-        // L22: the Toybox ApplicationInfo reads the assembly.
+        // The Toybox ApplicationInfo reads the assembly.
         [Fact]
         public void ReadsTheAssemblyAndTheModuleHandle()
         {

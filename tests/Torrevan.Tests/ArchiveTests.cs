@@ -19,7 +19,7 @@ namespace Torrevan.Tests
             return new MemoryStream(output.ToArray());
         }
 
-        // L11: Save, then FromStream and LoadEntry, with a stored and a deflated entry.
+        // Save, then FromStream and LoadEntry, with a stored and a deflated entry.
         [Fact]
         public void SaveThenFromStreamLoadsEveryEntry()
         {

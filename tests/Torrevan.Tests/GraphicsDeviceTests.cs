@@ -10,7 +10,7 @@ namespace Torrevan.Tests
 {
     public class GraphicsDeviceTests
     {
-        // L10: a device on a window draws frames, survives a simulated device loss and is reset.
+        // A device on a window draws frames, survives a simulated device loss and is reset.
         [Fact]
         public void FramesDeviceLostAndReset()
         {

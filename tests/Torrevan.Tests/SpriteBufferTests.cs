@@ -9,7 +9,7 @@ namespace Torrevan.Tests
 {
     public class SpriteBufferTests
     {
-        // L7: a sprite, a rotated sprite and a rectangle become vertices, indices and commands; Render hands them to the device.
+        // A sprite, a rotated sprite and a rectangle become vertices, indices and commands; Render hands them to the device.
         [Fact]
         public unsafe void DrawRotatedDrawAndRectangleReachTheDevice()
         {
@@ -73,7 +73,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // L7: WindowDrawer clips what it draws to ClipBounds and moves the source along with a clipped sprite.
+        // WindowDrawer clips what it draws to ClipBounds and moves the source along with a clipped sprite.
         [Fact]
         public void WindowDrawerClipsRectanglesAndSprites()
         {

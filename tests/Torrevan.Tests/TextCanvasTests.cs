@@ -10,7 +10,7 @@ namespace Torrevan.Tests
 {
     public class TextCanvasTests
     {
-        // L8: a GlyphImage built from a Font holds exactly the glyphs of its ranges; a TextCanvas measures its
+        // A GlyphImage built from a Font holds exactly the glyphs of its ranges; a TextCanvas measures its
         // lines and draws each glyph from its atlas slot at the pen position, then the batch reaches the device.
         [Fact]
         public unsafe void CanvasDrawsTheGlyphsOfTheAtlas()

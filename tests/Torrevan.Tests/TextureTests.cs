@@ -8,7 +8,7 @@ namespace Torrevan.Tests
 {
     public class TextureTests
     {
-        // L9: Clear, SetData and FromBitmap write pixels that Lock reads back.
+        // Clear, SetData and FromBitmap write pixels that Lock reads back.
         [Fact]
         public void ClearSetDataAndFromBitmapReadBackThroughLock()
         {
