@@ -18,7 +18,7 @@ unsafe void RenderCore(TextureBlockData renderTarget, ref Vector2I point, ref Re
     var offset = targetBounds.Location - renderTarget.Bounds.Location;
     int stride = renderTarget.Stride / sizeof(int);
     int colorAlpha = (int) ((uint) color.Argb >> 24);
-    int* pixels = (int*) (void*) renderTarget.Bits + offset.Y * stride + offset.X;
+    int* pixels = (int*) renderTarget.Bits + offset.Y * stride + offset.X;
 
     for (int y = 0; y < targetBounds.SizeY; y++) {
         int* line = pixels + y * stride;

@@ -121,7 +121,7 @@ public unsafe void Update(GraphicsDevice device, IEnumerable<CharacterRange> cha
     try {
         if (textureData == null) return;
 
-        int* p = (int*) (void*) textureData.Bits;
+        int* p = (int*) textureData.Bits;
         *p = fillColor.Argb; // (0, 0)は透明にしたくないので、白色にしておきます。
 
         Vector2I glyphLocation;
