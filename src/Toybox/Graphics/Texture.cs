@@ -379,9 +379,9 @@ namespace PeltaRia.Toybox.Graphics {
     }
 
     private TextureBlockData LockCore(ref Rectangle2I bounds) {
-      var textureBounds = new ToyboxRectangle(ref bounds);
+      var nativeBounds = new ToyboxRectangle(ref bounds);
       ToyboxTextureData data;
-      var hr = NativeMethods.Toybox_Texture_Lock(this.nativeInstance, ref textureBounds, out data);
+      var hr = NativeMethods.Toybox_Texture_Lock(this.nativeInstance, ref nativeBounds, out data);
       if (HResultUtil.Succeeded(hr) && data.Bits != IntPtr.Zero) {
         this.locked = true;
         return new TextureBlockData(bounds, data);
