@@ -182,14 +182,14 @@ void ReadEntries(Stream source)
 
         ArchiveCompressionMethod compressionMethod = ArchiveCompressionMethod.None;
         if (length > 0) {
-            int mt = -1;
+            int method = -1;
             // 圧縮方式
             read = 1;
             if (source.Read(buf, 0, read) == read) {
-                mt = buf[0];
+                method = buf[0];
             }
 
-            switch (mt) {
+            switch (method) {
 			case 0:
 				compressionMethod = ArchiveCompressionMethod.None;
 				break;
@@ -199,7 +199,7 @@ void ReadEntries(Stream source)
 				break;
 
 			default:
-				throw new ArchiveException(string.Format("'{0}': Unknown compression mode. ({1})", name, mt));
+				throw new ArchiveException(string.Format("'{0}': Unknown compression mode. ({1})", name, method));
             }
         }
 
