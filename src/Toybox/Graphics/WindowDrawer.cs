@@ -187,16 +187,15 @@ namespace PeltaRia.Toybox.Graphics {
       }
 
       var clipX2 = targetX1 + targetSizeX;
-      var targetY2 = drawnBounds.Y1;
 
       // Draw right-top corner.
       if (hasClipX2 || hasClipY1) {
-        if (targetY1 > targetY2) {
+        if (targetY1 > targetY0) {
           var x = targetClipSizeX;
           var y = targetClipY1;
           if (x > 0 && y > 0) {
             var dest_x = clipX2;
-            var dest_y = targetY2;
+            var dest_y = targetY0;
             this.RenderTarget.Draw(
               new Rectangle2I(dest_x, dest_y, x, y),
               new Rectangle2I(adjustedCanvasBounds.X2 - targetClipiX2 - 1, adjustedCanvasBounds.Y1, 1, 1),
@@ -242,15 +241,14 @@ namespace PeltaRia.Toybox.Graphics {
       }
 
       var clipY2 = targetY1 + targetSizeY;
-      var targetX0_2 = drawnBounds.X1;
 
       // Draw left-bottom corner.
       if (hasClipX1 || hasClipY2) {
-        if (targetX1 > targetX0_2) {
+        if (targetX1 > targetX0) {
           var x = targetClipX1;
           var y = targetClipSizeY;
           if (x > 0 && y > 0) {
-            var dest_x = targetX0_2;
+            var dest_x = targetX0;
             var dest_y = clipY2;
             this.RenderTarget.Draw(
               new Rectangle2I(dest_x, dest_y, x, y),
