@@ -591,7 +591,7 @@ namespace PeltaRia.Toybox.Graphics
 			try
 			{
 				// Load the Direct3D library before the device is created.
-				this.nativeLibrary = new NativeLibrary(@"d3d9.dll");
+				this.nativeLibrary = new NativeLibrary(Win32Dll.DirectXGraphics);
 			}
 			catch (ArgumentException exception)
 			{
