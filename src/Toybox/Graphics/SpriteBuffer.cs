@@ -142,8 +142,7 @@ namespace PeltaRia.Toybox.Graphics {
     public void Render() {
       if (this.Device != null) {
         this.Device.DrawSprites(this);
-        var information = this.Device.DebugInformation;
-        information.SpriteCount += this.Count;
+        this.Device.DebugInformation.SpriteCount += this.Count;
       }
 
       // The next batch issues its texture and blend mode again: a device reset forgets them.
