@@ -76,7 +76,7 @@ namespace PeltaRia.Toybox.Graphics
 			/// Toybox_GraphicsDevice_GetTextureCaps function is exported function from "ToyboxApi.dll".
 			/// </summary>
 			/// <param name="instance">The pointer value of instance.</param>
-			/// <param name="output">Receives texture capacities.</param>
+			/// <param name="output">Receives texture capabilities.</param>
 			/// <returns>Returns TRUE on success, otherwise is FALSE.</returns>
 			[DllImport(@"ToyboxApi.dll")]
 			[return:MarshalAs(UnmanagedType.U1)]
@@ -293,7 +293,7 @@ namespace PeltaRia.Toybox.Graphics
 		private Boolean initialized;
 
 		/// <summary>
-		/// The instance of native class.
+		/// The loaded Direct3D library.
 		/// </summary>
 		private NativeLibrary nativeLibrary;
 
@@ -360,7 +360,7 @@ namespace PeltaRia.Toybox.Graphics
 		}
 
 		/// <summary>
-		/// Gets the texture capacities.
+		/// Gets the texture capabilities.
 		/// </summary>
 		public TextureCaps TextureCaps
 		{
@@ -612,7 +612,7 @@ namespace PeltaRia.Toybox.Graphics
 			// The native device is deleted with Dispose() method.
 			if (NativeMethods.Toybox_GraphicsDevice_Initialize(this.nativeInstance, this.nativeLibrary.ModuleHandle, ref nativeParameters))
 			{
-				// Try to get texture capacity from native device now.
+				// Try to get texture capabilities from native device now.
 				ToyboxTextureCaps textureCaps;
 
 				if (NativeMethods.Toybox_GraphicsDevice_GetTextureCaps(this.nativeInstance, out textureCaps))
