@@ -9,7 +9,7 @@ namespace Torrevan.Tests
 {
     public class ScrollTests
     {
-        // L2: the thumb is 80/300 of the track; 25 down scrolls 25/80*300; past the end, even off the root, it stops.
+        // The thumb is 80/300 of the track; 25 down scrolls 25/80*300; past the end, even off the root, it stops.
         [Fact]
         public void DraggingTheThumbScrollsTheClient()
         {

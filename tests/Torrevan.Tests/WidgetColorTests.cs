@@ -7,7 +7,7 @@ namespace Torrevan.Tests
 {
     public class WidgetColorTests
     {
-        // L4: once a context comes, a colour comes from the theme by name until set, or from a parent; Invalidate marks
+        // Once a context comes, a colour comes from the theme by name until set, or from a parent; Invalidate marks
         // the bounds that HasPaint answers for.
         [Fact]
         public void ColoursComeThroughThemeAndParentsAndInvalidateMarksBounds()

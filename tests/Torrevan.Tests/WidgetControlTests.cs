@@ -20,7 +20,7 @@ namespace Torrevan.Tests
             return new MouseEventArgs(button, 0, x, y, delta);
         }
 
-        // L3: the control's mouse input reaches the root widget (hover, capture, click, wheel), and the control's own
+        // The control's mouse input reaches the root widget (hover, capture, click, wheel), and the control's own
         // events, which MainForm drags the window and reads the keys with, still fire.
         [Fact]
         public void MouseInputReachesTheRootWidget()

@@ -8,7 +8,7 @@ namespace Torrevan.Tests
 {
     public class WidgetLayoutTests
     {
-        // L1: fixed children keep their height, a flexible one takes the rest; a panel's padding offsets its children.
+        // Fixed children keep their height, a flexible one takes the rest; a panel's padding offsets its children.
         [Fact]
         public void StackAndPanelPlaceTheirChildren()
         {

@@ -14,7 +14,7 @@ namespace Torrevan.Tests
 {
     public class WidgetRenderingTests
     {
-        // L5: each kind in tree order: panel; scrollable panel, client, bar, inset thumb; label, text; capped indicator.
+        // Each kind in tree order: panel; scrollable panel, client, bar, inset thumb; label, text; capped indicator.
         [Fact]
         public void EachWidgetKindIsDrawnIntoTheSpriteBuffer()
         {

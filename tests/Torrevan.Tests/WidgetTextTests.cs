@@ -16,7 +16,7 @@ namespace Torrevan.Tests
 {
     public class WidgetTextTests
     {
-        // L6: a block per word, as wide as its glyphs, a space apart; each drawn from its image in the theme's window text
+        // A block per word, as wide as its glyphs, a space apart; each drawn from its image in the theme's window text
         // colour (black), glyphs white in alpha.
         [Fact]
         public unsafe void LabelLaysOutWordsAndTheirImagesAreDrawn()
