@@ -25,11 +25,11 @@ namespace PeltaRia.UI.Widgets.ToyboxGraphics
 					return false;
 				}
 
-				var xToolbox = x.FontTool as GlyphFontTool;
-				Toybox.Graphics.Text.Font xToyboxFont = (xToolbox != null) ? xToolbox.Font : null;
+				var xFontTool = x.FontTool as GlyphFontTool;
+				Toybox.Graphics.Text.Font xToyboxFont = (xFontTool != null) ? xFontTool.Font : null;
 
-				var yToolbox = y.FontTool as GlyphFontTool;
-				Toybox.Graphics.Text.Font yToyboxFont = (yToolbox != null) ? yToolbox.Font : null;
+				var yFontTool = y.FontTool as GlyphFontTool;
+				Toybox.Graphics.Text.Font yToyboxFont = (yFontTool != null) ? yFontTool.Font : null;
 
 				return x.Text == y.Text && ((object)xToyboxFont == (object)yToyboxFont ||
 						(xToyboxFont != null && yToyboxFont != null &&
@@ -45,9 +45,9 @@ namespace PeltaRia.UI.Widgets.ToyboxGraphics
 				int textHashCode = obj.Text.GetHashCode();
 				int fontHashCode = 0;
 
-				var toolbox = obj.FontTool as GlyphFontTool;
-				if (toolbox != null) {
-					var toyboxFont = toolbox.Font;
+				var fontTool = obj.FontTool as GlyphFontTool;
+				if (fontTool != null) {
+					var toyboxFont = fontTool.Font;
 					if (toyboxFont != null) {
 						fontHashCode = toyboxFont.FaceName.GetHashCode() ^ toyboxFont.SizeInPoints.GetHashCode();
 					}
@@ -177,11 +177,11 @@ namespace PeltaRia.UI.Widgets.ToyboxGraphics
 				var glyph = fontTool.GetGlyphWithBitmap(character);
 				if (glyph != null) {
 					if (glyph.HasBitmap) {
-						Rectangle2I glyph_blackBox = glyph.BlackBox;
+						Rectangle2I blackBox = glyph.BlackBox;
 						foreach (var segment in image.Segments) {
 							foreach (var region in segment.Regions) {
 								Rectangle2I regionBounds = region.Bounds;
-								Rectangle2I glyphBounds = new Rectangle2I(new Vector2I(drawCoord, 0) + glyph_blackBox.Location, glyph_blackBox.Size);
+								Rectangle2I glyphBounds = new Rectangle2I(new Vector2I(drawCoord, 0) + blackBox.Location, blackBox.Size);
 								Rectangle2I renderBounds = Rectangle2I.CreateIntersection(regionBounds, glyphBounds);
 								if (!renderBounds.IsEmpty) {
 									Rectangle2I glyphClipBounds = new Rectangle2I(renderBounds.Location - glyphBounds.Location, renderBounds.Size);
