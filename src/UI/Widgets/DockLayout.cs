@@ -39,8 +39,8 @@ namespace PeltaRia.UI.Widgets {
 					continue;
 				}
 
-				var chileSize = child.Size;
-				int left = 0, top = 0, center = (size.X - chileSize.X) / 2, vcenter = (size.Y - chileSize.Y) / 2, right = size.X - chileSize.X, bottom = size.Y - chileSize.Y;
+				var childSize = child.Size;
+				int left = 0, top = 0, center = (size.X - childSize.X) / 2, vcenter = (size.Y - childSize.Y) / 2, right = size.X - childSize.X, bottom = size.Y - childSize.Y;
 
 				switch (alignment) {
 					case DockLayoutAlignment.TopLeft:

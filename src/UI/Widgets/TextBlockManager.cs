@@ -97,32 +97,32 @@ namespace PeltaRia.UI.Widgets {
 
 					while (tokenizer.Read()) {
 						var token = tokenizer.CurrentToken;
-						var revealTo = token.Body;
+						var tokenBody = token.Body;
 						var kind = (TokenKind)token.Kind;
 
 						switch (kind) {
 							case TokenKind.Whitespace:
-								x += TextLineBuilder.FontTool.MeasureWidth(' ') * revealTo.Length;
+								x += TextLineBuilder.FontTool.MeasureWidth(' ') * tokenBody.Length;
 								break;
 							case TokenKind.WhitespaceJa:
-								x += TextLineBuilder.FontTool.MeasureWidth('　') * revealTo.Length;
+								x += TextLineBuilder.FontTool.MeasureWidth('　') * tokenBody.Length;
 								break;
 							case TokenKind.Tab:
-								for (int i = 0; i < revealTo.Length; i++) {
+								for (int i = 0; i < tokenBody.Length; i++) {
 									x += line.GetTabWidth(logicalIndex + i);
 								}
 
-								logicalIndex += revealTo.Length;
+								logicalIndex += tokenBody.Length;
 								break;
 							case TokenKind.Symbol:
 							case TokenKind.Word:
 								int tokenWidth = 0;
 
-								for (int i = 0; i < revealTo.Length; i++) {
-									tokenWidth += TextLineBuilder.FontTool.MeasureWidth(source[revealTo.StartIndex + i]);
+								for (int i = 0; i < tokenBody.Length; i++) {
+									tokenWidth += TextLineBuilder.FontTool.MeasureWidth(source[tokenBody.StartIndex + i]);
 								}
 
-								result.Add(new TextBlock() { Bounds = new Geometry.Rectangle2I(x, y, tokenWidth, lineHeight), Text = revealTo.GetSubstring(source) });
+								result.Add(new TextBlock() { Bounds = new Geometry.Rectangle2I(x, y, tokenWidth, lineHeight), Text = tokenBody.GetSubstring(source) });
 								x += tokenWidth;
 								break;
 						}

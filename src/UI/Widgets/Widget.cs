@@ -491,7 +491,7 @@ namespace PeltaRia.UI.Widgets
 
     private LockCounter childrenLockCounter;
     private LockCounter suspendLayoutLockCounter;
-    private LockCounter layoutCoreLockCouter;
+    private LockCounter layoutCoreLockCounter;
 
     private MouseButtons mouseMoveMouseButtons;
 
@@ -1007,7 +1007,7 @@ namespace PeltaRia.UI.Widgets
       this.Children.CollectionChanging += new EventHandler<ObservableCollectionChangeEventArgs<Widget>>(this.Children_CollectionChanging);
       this.Children.CollectionChanged += new EventHandler<ObservableCollectionChangeEventArgs<Widget>>(this.Children_CollectionChanged);
       this.childrenLockCounter = new LockCounter();
-      this.layoutCoreLockCouter = new LockCounter();
+      this.layoutCoreLockCounter = new LockCounter();
     }
 
     /// <summary>
@@ -1049,9 +1049,9 @@ namespace PeltaRia.UI.Widgets
       Widget result = null;
       if (this.visible)
       {
-        var prevClipBoundsOnScreen = this.ClipBoundsOnScreen;
+        var clipBoundsOnScreen = this.ClipBoundsOnScreen;
 
-        if (prevClipBoundsOnScreen.Contains(point) && !this.MouseDragging)
+        if (clipBoundsOnScreen.Contains(point) && !this.MouseDragging)
         {
           if (this.getAtStack == null)
           {
@@ -1244,12 +1244,12 @@ namespace PeltaRia.UI.Widgets
         return;
       }
 
-      if (this.layoutCoreLockCouter.IsLocked)
+      if (this.layoutCoreLockCounter.IsLocked)
       {
         return;
       }
 
-      this.layoutCoreLockCouter.Lock(delegate()
+      this.layoutCoreLockCounter.Lock(delegate()
       {
         this.PerformLayoutCore();
       });
