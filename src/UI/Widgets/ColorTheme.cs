@@ -66,7 +66,7 @@ namespace PeltaRia.UI.Widgets
 		/// <param name="name">The name of the color to get.</param>
 		/// <returns>
 		/// 指定した名前を表す値を取得します。
-		/// 見つからない場合は<see cref="P:PeltaRia.Media.Argb32Color.Transparent"/>。
+		/// 見つからない場合は<see cref="F:PeltaRia.Media.Argb32Color.Transparent"/>。
 		/// </returns>
 		/// <exception cref="T:System.ArgumentNullException"><paramref name="name"/> is null.</exception>
 		public Argb32Color GetColor(string name)

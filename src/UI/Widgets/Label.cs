@@ -61,7 +61,7 @@ namespace PeltaRia.UI.Widgets {
 		}
 
 		/// <summary>
-		/// ウィジェットの背景色を取得または設定します。このプロパティの既定値は <see cref="PeltaRia.Media.Argb32Colors.Transparent"/> です。
+		/// ウィジェットの背景色を取得または設定します。このプロパティの既定値は <see cref="PeltaRia.Media.Argb32Color.Transparent"/> です。
 		/// </summary>
 		/// <returns>
 		/// パックド32bit ARGB形式で表された背景色。
@@ -79,7 +79,7 @@ namespace PeltaRia.UI.Widgets {
 		}
 
 		/// <summary>
-		/// ウィジェットの前景色を取得または設定します。このプロパティの既定値は <see cref="PeltaRia.Media.Argb32Colors.Black"/> です。
+		/// ウィジェットの前景色を取得または設定します。このプロパティの既定値は <see cref="PeltaRia.Media.Argb32Color.Black"/> です。
 		/// </summary>
 		/// <returns>
 		/// パックド32bit ARGB形式で表された前景色。

@@ -1,6 +1,6 @@
 namespace PeltaRia.UI.Widgets {
     /// <summary>
-    /// StackLayoutWidget の整列方向を表現します。
+    /// StackLayout の整列方向を表現します。
     /// </summary>
     public enum StackLayoutOrientation {
         /// <summary>

@@ -2,7 +2,7 @@ using PeltaRia.Geometry;
 
 namespace PeltaRia.UI.Widgets {
     /// <summary>
-    /// StackLayoutWidget の、各ウィジェットのサイズ調整スタイルを表現します。
+    /// StackLayout の、各ウィジェットのサイズ調整スタイルを表現します。
     /// </summary>
     public enum StackLayoutWidgetStyle {
         /// <summary>
