@@ -478,7 +478,7 @@ namespace PeltaRia.UI.Widgets
 
       set
       {
-        if ((object)value != this.customRenderingContext)
+        if (value != this.customRenderingContext)
         {
           this.customRenderingContext = value;
           if (this.customRenderingContext != null)
@@ -529,7 +529,7 @@ namespace PeltaRia.UI.Widgets
 
       private set
       {
-        if ((object)value != this.mouseHoveredWidget)
+        if (value != this.mouseHoveredWidget)
         {
           if (this.mouseHoveredWidget != null)
           {
@@ -581,7 +581,7 @@ namespace PeltaRia.UI.Widgets
 
       private set
       {
-        if ((object)value != this.mouseCapturedWidget)
+        if (value != this.mouseCapturedWidget)
         {
           if (this.mouseCapturedWidget != null)
           {

@@ -15,7 +15,7 @@ namespace PeltaRia.UI.Widgets.ToyboxGraphics
 		{
 			public bool Equals(TextBlock x, TextBlock y)
 			{
-				if ((object)x == (object)y) {
+				if (x == y) {
 					return true;
 				}
 				if (x == null) {
@@ -31,7 +31,7 @@ namespace PeltaRia.UI.Widgets.ToyboxGraphics
 				var yFontTool = y.FontTool as GlyphFontTool;
 				Toybox.Graphics.Text.Font yToyboxFont = (yFontTool != null) ? yFontTool.Font : null;
 
-				return x.Text == y.Text && ((object)xToyboxFont == (object)yToyboxFont ||
+				return x.Text == y.Text && (xToyboxFont == yToyboxFont ||
 						(xToyboxFont != null && yToyboxFont != null &&
 						xToyboxFont.FaceName == yToyboxFont.FaceName && xToyboxFont.SizeInPoints == yToyboxFont.SizeInPoints));
 			}
@@ -73,7 +73,7 @@ namespace PeltaRia.UI.Widgets.ToyboxGraphics
 			}
 			set
 			{
-				if ((object)value != (object)this.textureBuffer) {
+				if (value != this.textureBuffer) {
 					if (this.textureBuffer != null) {
 						this.textureBuffer.Cleared -= this.TextureBuffer_Cleared;
 					}
