@@ -49,7 +49,7 @@ namespace PeltaRia.UI {
 		public void Update() {
 			this.AssertNotDisposed();
 
-			BinaryNode<Entry> backup = null;
+			BinaryNode<Entry> lastUnused = null;
 			long currentTicks = TimeCounter.Instance.TickCount;
 
 			// 使われていなかったリソースのうち、期限切れしたものを削除する。
@@ -61,21 +61,21 @@ namespace PeltaRia.UI {
 					RemoveElementCore(node);
 				}
 				else {
-					backup = node;
+					lastUnused = node;
 				}
 
 				node = next;
 			}
 
-			if (backup == null) {
-				backup = this.unusedEntries;
+			if (lastUnused == null) {
+				lastUnused = this.unusedEntries;
 			}
 
 			// 直前のフレームで使用されたリソースを、使用されていないリソースリストの末尾につなぐ。
-			var node1 = this.activeEntries.Next;
-			if (node1 != null) {
-				node1.Previous = null;
-				node1.Previous = backup;
+			var firstActive = this.activeEntries.Next;
+			if (firstActive != null) {
+				firstActive.Previous = null;
+				firstActive.Previous = lastUnused;
 			}
 		}
 
@@ -150,10 +150,7 @@ namespace PeltaRia.UI {
 				entry != null && (this.ElementEqualityComparer != null ? this.ElementEqualityComparer.Equals(entry.Source, source) : object.ReferenceEquals(entry.Source, source))
 			);
 
-			BinaryNode<Entry> result = null;
-			if (result == null) {
-				result = this.activeEntries.Find(selector);
-			}
+			var result = this.activeEntries.Find(selector);
 			if (result == null) {
 				result = this.unusedEntries.Find(selector);
 			}
@@ -163,8 +160,7 @@ namespace PeltaRia.UI {
 
 		private static void RemoveElementCore(BinaryNode<Entry> node) {
 			if (node.Value != null && node.Value.Resource != null) {
-				var resource = node.Value.Resource;
-				resource.Dispose();
+				node.Value.Resource.Dispose();
 			}
 
 			node.Unlink();
