@@ -207,37 +207,32 @@ namespace PeltaRia.UI.Widgets
 
         if (value != this.bounds)
         {
-          MethodInvoker method = null;
-
-          if (method == null)
+          MethodInvoker method = delegate()
           {
-            method = delegate()
+            var prevBounds = this.bounds;
+            var prevClipBoundsOnScreen = this.ClipBoundsOnScreen;
+
+            this.bounds = value;
+            this.ClearBoundsCache();
+
+            if (this.bounds.Location != prevBounds.Location)
             {
-              var prevBounds = this.bounds;
-              var prevClipBoundsOnScreen = this.ClipBoundsOnScreen;
+              this.ChangeLocationCore();
+              this.OnPropertyChanged(new PropertyChangeEventArgs("Location"));
+              this.OnLocationChanged(EventArgs.Empty);
+            }
 
-              this.bounds = value;
-              this.ClearBoundsCache();
+            if (this.bounds.Size != prevBounds.Size)
+            {
+              this.ChangeSizeCore();
+              this.OnPropertyChanged(new PropertyChangeEventArgs("Size"));
+              this.OnSizeChanged(EventArgs.Empty);
+              this.PerformLayout();
+            }
 
-              if (this.bounds.Location != prevBounds.Location)
-              {
-                this.ChangeLocationCore();
-                this.OnPropertyChanged(new PropertyChangeEventArgs("Location"));
-                this.OnLocationChanged(EventArgs.Empty);
-              }
-
-              if (this.bounds.Size != prevBounds.Size)
-              {
-                this.ChangeSizeCore();
-                this.OnPropertyChanged(new PropertyChangeEventArgs("Size"));
-                this.OnSizeChanged(EventArgs.Empty);
-                this.PerformLayout();
-              }
-
-              this.Invalidate(prevClipBoundsOnScreen);
-              this.Invalidate();
-            };
-          }
+            this.Invalidate(prevClipBoundsOnScreen);
+            this.Invalidate();
+          };
 
           this.SuspendPaint(method);
         }
@@ -1063,8 +1058,6 @@ namespace PeltaRia.UI.Widgets
           }
 
           this.getAtStack.Push(this);
-
-          result = null;
 
           while (this.getAtStack.Count > 0)
           {
