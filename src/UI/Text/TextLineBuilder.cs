@@ -89,7 +89,7 @@ namespace PeltaRia.UI.Text {
 								}
 
 								// 単語ラップ可能で、なおかつ分割単語の先頭文字に行きつく前に最大幅を超えた時は行を分割。
-								bool flag = false;
+								bool splitAtWord = false;
 								if (this.WordWrap) {
 									// 単語ラップの場合、可能であれば、単語単位に分割する。
 									Token token;
@@ -108,12 +108,12 @@ namespace PeltaRia.UI.Text {
 												entryIndex = wordSource.StartIndex;
 												curWidth = wordWidth;
 												index = wordSource.EndIndex + 1;
-												flag = true;
+												splitAtWord = true;
 											}
 										}
 									}
 								}
-								if (!flag) {
+								if (!splitAtWord) {
 									var line2 = new TextSegment(entryIndex, index - entryIndex);
 									GetTabWidths(tabWidths, tabs, source, line2);
 									result.Add(new TextLine(line2, tabWidths.ToArray()));
