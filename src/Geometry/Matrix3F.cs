@@ -118,14 +118,14 @@ namespace PeltaRia.Geometry
 		
 		public static Matrix3F CreateRotation( double angleInRadians )
 		{
-			var radSin = (float)Math.Cos( angleInRadians );
-			var radCos = (float)Math.Sin( angleInRadians );
+			var radCos = (float)Math.Cos( angleInRadians );
+			var radSin = (float)Math.Sin( angleInRadians );
 			
 			var m = CreateIdentity();
-			m.m11 = radSin;
-			m.m12 = radCos;
-			m.m21 = -radCos;
-			m.m22 = radSin;
+			m.m11 = radCos;
+			m.m12 = radSin;
+			m.m21 = -radSin;
+			m.m22 = radCos;
 			return m;
 		}
 		
