@@ -60,7 +60,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // L22: AppInfo reads the entry assembly; AppInstanceMonitor() names its mutex after it.
+        // AppInfo reads the entry assembly; AppInstanceMonitor() names its mutex after it.
         [Fact]
         public void ReadsTheEntryAssembly()
         {

@@ -7,7 +7,7 @@ namespace Torrevan.Tests
 {
     public class CollectionTests
     {
-        // L16: the least recently used (updated or read) entry goes first when the count passes Capacity.
+        // The least recently used (updated or read) entry goes first when the count passes Capacity.
         [Fact]
         public void LruCacheEvictsTheOldestEntry()
         {

@@ -16,7 +16,7 @@ namespace Torrevan.Tests
             }
         }
 
-        // L13: rows of a Unit.csv-like text, header first, until Read returns false.
+        // Rows of a Unit.csv-like text, header first, until Read returns false.
         [Fact]
         public void ReadsRowsUntilTheEnd()
         {

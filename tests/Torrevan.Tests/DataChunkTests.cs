@@ -20,7 +20,7 @@ namespace Torrevan.Tests
             return document;
         }
 
-        // L12: a nested document goes through Save and Load (DataChunkWriter and DataChunkReader underneath).
+        // A nested document goes through Save and Load (DataChunkWriter and DataChunkReader underneath).
         [Fact]
         public void SaveThenLoadKeepsTheTree()
         {

@@ -14,7 +14,7 @@ namespace Torrevan.Tests
             if (Directory.Exists(directory)) Directory.Delete(directory, true);
         }
 
-        // L23: WriteText goes through a temporary file that replaces the old one, which is kept as .bak.
+        // WriteText goes through a temporary file that replaces the old one, which is kept as .bak.
         [Fact]
         public void WriteTextReplacesTheFileSafely()
         {

@@ -8,7 +8,7 @@ namespace Torrevan.Tests
 {
     public class GeometryTests
     {
-        // L17: the vector and rectangle arithmetic the game and the widgets use.
+        // The vector and rectangle arithmetic the game and the widgets use.
         [Fact]
         public void VectorsAndRectangles()
         {

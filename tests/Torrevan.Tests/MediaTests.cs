@@ -9,7 +9,7 @@ namespace Torrevan.Tests
 {
     public class MediaTests
     {
-        // L18: an .argb stream is big-endian width, height, then width*height pixels as A,R,G,B.
+        // An .argb stream is big-endian width, height, then width*height pixels as A,R,G,B.
         [Fact]
         public void ReadsAnArgbImage()
         {
@@ -49,7 +49,7 @@ namespace Torrevan.Tests
             return new Animation { FrameSet = frames, Loop = loop, LoopCount = loopCount };
         }
 
-        // L19: frames step by their durations; an endless loop wraps to frame 0.
+        // Frames step by their durations; an endless loop wraps to frame 0.
         [Fact]
         public void AnimationStepsThroughFrames()
         {

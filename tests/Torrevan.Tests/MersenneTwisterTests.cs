@@ -6,7 +6,7 @@ namespace Torrevan.Tests
 {
     public class MersenneTwisterTests
     {
-        // L20: the reference MT19937 outputs for seed 5489 (Next32 returns the 32 bits as an int).
+        // The reference MT19937 outputs for seed 5489 (Next32 returns the 32 bits as an int).
         [Fact]
         public void GivesTheReferenceSequence()
         {

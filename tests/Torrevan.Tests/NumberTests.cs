@@ -8,7 +8,7 @@ namespace Torrevan.Tests
 {
     public class NumberTests
     {
-        // L21: integers written and read back in both byte orders, whatever the machine's order.
+        // Integers written and read back in both byte orders, whatever the machine's order.
         [Fact]
         public void BitConverterRoundTripsInBothOrders()
         {

@@ -9,7 +9,7 @@ namespace Torrevan.Tests
 {
     public class SerializerTests
     {
-        // L14: each encoder's text decodes back to the value.
+        // Each encoder's text decodes back to the value.
         [Fact]
         public void RoundTrips()
         {

@@ -31,7 +31,7 @@ namespace Torrevan.Tests
             return tokenizer;
         }
 
-        // L15: tokens of a text read through a small-buffered StreamTextSource; unmatched characters are skipped.
+        // Tokens of a text read through a small-buffered StreamTextSource; unmatched characters are skipped.
         [Fact]
         public void SplitsTextIntoTokens()
         {
