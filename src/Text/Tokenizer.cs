@@ -154,8 +154,8 @@ namespace PeltaRia.Text {
 
                     // Widening changes only currentTokenBody; the public token stays empty until
                     // UpdateCurrentToken copies it, so the check below does not return early.
-                    var foundTokenKind = this.FindTokenDefinition (currentCharValue);
-                    if (foundTokenKind == this.currentTokenDefinition) {
+                    var foundTokenDefinition = this.FindTokenDefinition (currentCharValue);
+                    if (foundTokenDefinition == this.currentTokenDefinition) {
                         // 토큰 정의가 동일하면 범위를 넓힙니다.
                         this.currentTokenBody.Length++;
                     }
