@@ -92,11 +92,11 @@ namespace PeltaRia.Collections
 			// Both neighbours are saved, detached from this node and then joined: with A-B-C,
 			// B.Unlink() gives A-C and a lone B. With no previous node, the old next simply
 			// becomes the head of a chain.
-			BinaryNode<T> newPrevious = this.previous;
-			BinaryNode<T> newNext = this.next;
+			BinaryNode<T> oldPrevious = this.previous;
+			BinaryNode<T> oldNext = this.next;
 			this.Previous = null;
 			this.Next = null;
-			if (newPrevious != null) newPrevious.Next = newNext;
+			if (oldPrevious != null) oldPrevious.Next = oldNext;
 		}
 
 		/// <summary>
