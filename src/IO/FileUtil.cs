@@ -68,12 +68,12 @@ namespace PeltaRia.IO
                 return false;
             }
 
-            string temp = AppendExtension(path, ".bak");
+            string backupPath = AppendExtension(path, ".bak");
 
             if (File.Exists(path))
             {
-                File.Delete(temp);
-                File.Move(path, temp);
+                File.Delete(backupPath);
+                File.Move(path, backupPath);
             }
 
             if (!File.Exists(path) && !Directory.Exists(path))
