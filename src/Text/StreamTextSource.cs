@@ -85,7 +85,7 @@ namespace PeltaRia.Text {
             this.bufferCharCount = 512;
         }
 
-        // TextSource
+        // ITextSource
 
         public bool ReadNext (out char character) {
 

@@ -53,7 +53,7 @@ namespace PeltaRia.Text {
             this.text = text;
         }
 
-        // TextSource
+        // ITextSource
 
         public bool ReadNext (out char character) {
             // The check also covers a negative Position set by a caller.
