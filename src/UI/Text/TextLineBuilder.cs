@@ -101,9 +101,9 @@ namespace PeltaRia.UI.Text {
 											var wordSource = token.Body;
 											int wordWidth;
 											if (wordSource.StartIndex > entryIndex && GetWidth(source, wordSource, this.FontTool, tabs, width, out wordWidth) && wordWidth <= width) {
-												var line2 = new TextSegment(entryIndex, wordSource.StartIndex - entryIndex);
-												GetTabWidths(tabWidths, tabs, source, line2);
-												result.Add(new TextLine(line2, tabWidths.ToArray()));
+												var wrappedLine = new TextSegment(entryIndex, wordSource.StartIndex - entryIndex);
+												GetTabWidths(tabWidths, tabs, source, wrappedLine);
+												result.Add(new TextLine(wrappedLine, tabWidths.ToArray()));
 
 												entryIndex = wordSource.StartIndex;
 												curWidth = wordWidth;
@@ -114,9 +114,9 @@ namespace PeltaRia.UI.Text {
 									}
 								}
 								if (!splitAtWord) {
-									var line2 = new TextSegment(entryIndex, index - entryIndex);
-									GetTabWidths(tabWidths, tabs, source, line2);
-									result.Add(new TextLine(line2, tabWidths.ToArray()));
+									var wrappedLine = new TextSegment(entryIndex, index - entryIndex);
+									GetTabWidths(tabWidths, tabs, source, wrappedLine);
+									result.Add(new TextLine(wrappedLine, tabWidths.ToArray()));
 
 									entryIndex = index;
 									curWidth = 0;

@@ -223,11 +223,11 @@ namespace PeltaRia.UI.Widgets {
 		private void UpdateThumb() {
 			thumbLockCounter.Lock(
 				delegate() {
-					int pagesize = PageSize;
-					thumb.Visible = pagesize > 0 && scrollSize > pagesize;
-					double thumbRate = thumb.Visible ? ((double)pagesize / scrollSize) : 1;
+					int pageSize = PageSize;
+					thumb.Visible = pageSize > 0 && scrollSize > pageSize;
+					double thumbRate = thumb.Visible ? ((double)pageSize / scrollSize) : 1;
 					int thumbLocation = (int)System.Math.Round(scrollPosition * thumbRate);
-					int thumbSize = (int)System.Math.Round(pagesize * thumbRate);
+					int thumbSize = (int)System.Math.Round(pageSize * thumbRate);
 
 					switch (orientation) {
 						case ScrollOrientation.Vertical:
